@@ -503,8 +503,8 @@ namespace Game
                     // interface colour is 1, they use dark cyan to stay visible.
                     if (ProgramState.flash && transmission != null && transmission.systemIndex == GameState.inSystem && transmission.entityIndex == i)
                     {
-                        Graphics2D.DrawCharacter((ProgramState.neutralInterfaceColour == 1 ? Colour.darkCyan : (short)1), '►', ProgramState.screenWidth - 5 - t.name.Length - 2, y + 3 + i);
-                        Graphics2D.DrawCharacter((ProgramState.neutralInterfaceColour == 1 ? Colour.darkCyan : (short)1), '◄', ProgramState.screenWidth - 2, y + 3 + i);
+                        Graphics2D.DrawCharacter(((short)ProgramState.neutralInterfaceColour == 1 ? Colour.darkCyan : (short)1), '►', ProgramState.screenWidth - 5 - t.name.Length - 2, y + 3 + i);
+                        Graphics2D.DrawCharacter(((short)ProgramState.neutralInterfaceColour == 1 ? Colour.darkCyan : (short)1), '◄', ProgramState.screenWidth - 2, y + 3 + i);
                     }
 
                     // Pirate ports alternate between dark cyan and white with the tile frame.

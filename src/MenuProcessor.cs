@@ -1,7 +1,7 @@
+using System;
+using System.Threading.Tasks;
 namespace Game
 {
-    using System;
-    using System.Threading.Tasks;
 
     /// <summary>
     /// Processes the logic in the game's menu to ensure smooth gameplay.
@@ -202,11 +202,11 @@ namespace Game
                     // Names are read fresh from disk rather than from GameState.cosmosInfos, so
                     // the clash check also covers cosmoses created since the play list was last
                     // loaded.
-                    System.IO.FileInfo[] files = ReadUtil.GetCosmoses();
+                    global::System.IO.FileInfo[] files = ReadUtil.GetCosmoses();
                     CosmosInfo[] cosmosInfos = new CosmosInfo[files.Length];
 
                     int fileCounter = 0;
-                    foreach (System.IO.FileInfo file in files)
+                    foreach (global::System.IO.FileInfo file in files)
                     {
                         cosmosInfos[fileCounter] = ReadUtil.GetCosmosInfo(file.FullName, file.Name);
                         fileCounter++;
@@ -807,11 +807,11 @@ namespace Game
             // only once loading ends.
             GameState.windowScale = 0;
 
-            System.IO.FileInfo[] files = ReadUtil.GetCosmoses();
+            global::System.IO.FileInfo[] files = ReadUtil.GetCosmoses();
             CosmosInfo[] cosmosInfos = new CosmosInfo[files.Length];
 
             int fileCounter = 0;
-            foreach (System.IO.FileInfo file in files)
+            foreach (global::System.IO.FileInfo file in files)
             {
                 cosmosInfos[fileCounter] = ReadUtil.GetCosmosInfo(file.FullName, file.Name);
                 fileCounter++;

@@ -1,6 +1,6 @@
+using System;
 namespace Game;
 
-using System;
 
 ///<summary>SDARS is the Startron Standard Display and Action Recognition System.<br/>
 ///SDARS especially deals with drawing menus and their buttons, and registering their actions</summary>

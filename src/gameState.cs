@@ -95,5 +95,14 @@ namespace Game
 		public static byte[,] stars = InitialisationUtil.GenerateStarField(ProgramState.screenWidth * 2, ProgramState.screenHeight, 0);
 		public static Transmission conversation;
 		public static ShopItem[] currentMenu;
+
+		/// <summary>
+		/// Another version's names for the pixel colours that the intro's fades paint.
+		/// </summary>
+		public static class Tile
+		{
+			public const short Black = 0;
+			public const short White = 15;
+		}
 	}
 }

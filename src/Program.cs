@@ -1,0 +1,137 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Threading;
+
+namespace Game
+{
+    /// <summary>
+    /// Starts the program and runs the frame loop: each frame processes the current mode, draws it
+    /// into the screen buffer and flushes that to the console.
+    /// </summary>
+    class Program
+    {
+        /// <summary>
+        /// ProgramState.flash toggles after this many milliseconds.
+        /// </summary>
+        private const int FLASH_TIME = 400;
+
+        public static Input input;
+        public static Beeper beeper;
+        private static IntroProcessor introProcessor;
+        private static IntroRenderer introRenderer;
+        private static SplashRenderer splashRenderer;
+        private static long lastFlash;
+
+        static void Main()
+        {
+            Initialise();
+
+            // ReadKey blocks for ever, so the input thread is a background one that dies with the
+            // program. With no console to read from it is not started at all.
+            if (!Console.IsInputRedirected)
+            {
+                new Thread(input.Start) { IsBackground = true }.Start();
+            }
+
+            // Only Windows has a beep with a frequency; elsewhere the beeper is never started.
+            if (ProgramState.isWindows)
+            {
+                new Thread(beeper.Start) { IsBackground = true }.Start();
+            }
+
+            Console.OutputEncoding = Encoding.UTF8;
+            Console.CursorVisible = false;
+            Console.Clear();
+
+            while (ProgramState.mode != Resource.Program.Quit)
+            {
+                Frame();
+                Graphics2D.Flush();
+                Thread.Sleep(Sdars.TICK);
+            }
+
+            beeper.running = false;
+            Console.ResetColor();
+            Console.Clear();
+            Console.CursorVisible = true;
+        }
+
+        /// <summary>
+        /// Everything the first frame needs, in order: the platform, the languages found beside
+        /// the program, the resources, and the processors and renderers. The screen size is
+        /// already set by ProgramState's own initialisers, before GameState is first touched.
+        /// </summary>
+        public static void Initialise()
+        {
+            ProgramState.isWindows = OperatingSystem.IsWindows();
+            ProgramState.availableLanguages.Clear();
+
+            foreach (string file in Directory.GetFiles(AppContext.BaseDirectory, "*.lang"))
+            {
+                ProgramState.availableLanguages.Add(Path.GetFileNameWithoutExtension(file));
+            }
+
+            ProgramState.availableLanguages.Sort();
+            ProgramState.languageSelector = (byte)Math.Max(0, ProgramState.availableLanguages.IndexOf("english"));
+            InitialisationUtil.SwitchLanguage(ProgramState.availableLanguages[ProgramState.languageSelector]);
+            Resource.Initialise();
+            // SpaceDrawUtil and CosmosRenderer read the cosmos name's length as they start.
+            GameState.cosmosName = "";
+
+            input = new Input();
+            beeper = new Beeper();
+            introProcessor = new IntroProcessor(input, beeper);
+            introRenderer = new IntroRenderer();
+            splashRenderer = new SplashRenderer();
+            ProgramState.mode = Resource.Program.Splash;
+            ProgramState.creditsSplashPosition = 0;
+        }
+
+        /// <summary>
+        /// One frame: process the mode, clear the buffer to the wipe colour, draw the mode, then
+        /// clear the latched keys and toggle the flash on its timer.
+        /// </summary>
+        public static void Frame()
+        {
+            beeper.on = ProgramState.beeperOn && ProgramState.isWindows;
+
+            switch (ProgramState.mode)
+            {
+                case Resource.Program.Splash:
+                    // The splash moves one column a frame and crosses the whole screen, then the
+                    // intro starts.
+                    ProgramState.creditsSplashPosition++;
+                    if (ProgramState.creditsSplashPosition >= ProgramState.screenWidth)
+                    {
+                        ProgramState.mode = Resource.Program.Intro;
+                    }
+                    break;
+                case Resource.Program.Intro:
+                    introProcessor.Process();
+                    break;
+            }
+
+            Graphics2D.Clear();
+
+            switch (ProgramState.mode)
+            {
+                case Resource.Program.Splash:
+                    splashRenderer.Draw();
+                    break;
+                case Resource.Program.Intro:
+                    introRenderer.Draw();
+                    break;
+            }
+
+            input.Reset();
+            ProgramState.keyLock = false;
+
+            if (ProgramUtil.GetMillis() >= lastFlash + FLASH_TIME)
+            {
+                ProgramState.flash = !ProgramState.flash;
+                lastFlash = ProgramUtil.GetMillis();
+            }
+        }
+    }
+}

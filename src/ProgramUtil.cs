@@ -1,0 +1,58 @@
+using System.Diagnostics;
+
+namespace Game
+{
+	/// <summary>
+	/// Helpers for the program as a whole: the clock, the message line and small value rules.
+	/// </summary>
+	static class ProgramUtil
+	{
+		private static readonly Stopwatch clock = Stopwatch.StartNew();
+
+		/// <summary>
+		/// Milliseconds since the program started. Every timer in the processors compares against
+		/// this clock.
+		/// </summary>
+		public static long GetMillis()
+		{
+			return clock.ElapsedMilliseconds;
+		}
+
+		public static void SetMessage(string message)
+		{
+			ProgramState.message = message;
+			ProgramState.messageIsWarning = false;
+			ProgramState.messageTime = GetMillis();
+		}
+
+		public static void SetWarning(string warning)
+		{
+			ProgramState.message = warning;
+			ProgramState.messageIsWarning = true;
+			ProgramState.messageTime = GetMillis();
+		}
+
+		/// <summary>
+		/// The save files write booleans both as true/false and as on/off.
+		/// </summary>
+		public static bool ParseBool(string value)
+		{
+			return value == "true" || value == "on";
+		}
+
+		/// <summary>
+		/// Wraps an angle in degrees into 0..359.
+		/// </summary>
+		public static int WrapValue(int degrees)
+		{
+			degrees %= 360;
+			return degrees < 0 ? degrees + 360 : degrees;
+		}
+
+		public static double WrapValue(double degrees)
+		{
+			degrees %= 360;
+			return degrees < 0 ? degrees + 360 : degrees;
+		}
+	}
+}

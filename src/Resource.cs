@@ -1,0 +1,71 @@
+namespace Game
+{
+    /// <summary>
+    /// The program's resources: the intro's slides and fades, the art, and the names of the
+    /// program modes and music tracks. No file holds the art, so every picture is a blank
+    /// placeholder that the drawing members skip.
+    /// </summary>
+    class Resource
+    {
+        /// <summary>
+        /// The values of ProgramState.mode.
+        /// </summary>
+        public static class Program
+        {
+            public const byte Quit = 0;
+            public const byte Saving = 1;
+            public const byte Splash = 2;
+            public const byte Intro = 3;
+            public const byte Menu = 4;
+            public const byte Game = 5;
+        }
+
+        public enum MusicTrack
+        {
+            Battle
+        }
+
+        /// <summary>
+        /// The slides are changed as they play (typed text, moving puppets), so Initialise builds
+        /// them anew for each run.
+        /// </summary>
+        public static Slide[] introSlides;
+        public static Fade[] introFades;
+        public static short[][,] items = new short[256][,];
+        public static short[,] tv, bridgeScene, planetSkybox;
+        public static WallTexture[] wallTextures;
+
+        /// <summary>
+        /// Builds the intro from the current language, after a black pause, and the buffers that
+        /// it is drawn through. No fade is listed: the fade image is only ever painted, so a fade
+        /// would cover every slide that follows it.
+        /// </summary>
+        public static void Initialise()
+        {
+            introSlides = new Slide[]
+            {
+                new Slide(100),
+                TextSlide("intro0"),
+                TextSlide("intro1"),
+                TextSlide("intro2"),
+                TextSlide("intro3"),
+                new Slide(100)
+            };
+            introFades = new Fade[0];
+            GameState.bufferedIntroImage = new short[ProgramState.screenWidth, ProgramState.screenHeight * 2];
+            GameState.fadeImage = new short[ProgramState.midScreenX, ProgramState.screenHeight];
+            ImageDrawUtil.WipeBuffer(GameState.fadeImage, Colour.blank);
+            wallTextures = new WallTexture[] { new WallTexture(false), new WallTexture(true) };
+        }
+
+        /// <summary>
+        /// A slide of up to three lines, split from the text at its line breaks, typed in below
+        /// the picture.
+        /// </summary>
+        private static Slide TextSlide(string key)
+        {
+            string[] lines = ProgramState.language.GetText(key).Split("<br/>");
+            return new Slide(0, lines[0], lines.Length > 1 ? lines[1] : "", lines.Length > 2 ? lines[2] : "", 18, ProgramState.screenHeight - 12, 600);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Game
+{
+    /// <summary>
+    /// Another version's name for the story stages that StoryConstant numbers.
+    /// </summary>
+    static class StoryIndex
+    {
+        public const byte START = StoryConstant.LOOKING_FOR_STATION;
+    }
+}

@@ -1,0 +1,28 @@
+namespace Game
+{
+    /// <summary>
+    /// Small interface indicators.
+    /// </summary>
+    internal static class UiDrawUtil
+    {
+        private const string SPINNER = "|/-\\";
+        private const int SPINNER_STEP_MILLIS = 100;
+
+        /// <summary>
+        /// A spinning bar for work in progress. It runs off the clock, so it keeps turning after
+        /// the menu animation has ended.
+        /// </summary>
+        public static void DrawSpinner(int x, int y)
+        {
+            Graphics2D.DrawCharacter(15, SPINNER[(int)(ProgramUtil.GetMillis() / SPINNER_STEP_MILLIS % 4)], x, y);
+        }
+
+        /// <summary>
+        /// One light: green when on, red when off.
+        /// </summary>
+        public static void DrawTrafficLight(bool on, int x, int y)
+        {
+            Graphics2D.DrawCharacter(on ? (short)10 : (short)12, '●', x, y);
+        }
+    }
+}
