@@ -8,6 +8,20 @@ namespace Game
 	static class Constant
 	{
 		/*
+		 * OPTIONS
+		 * Each platform's list of the options screen, in the order shown. Only Windows has a beep
+		 * with a frequency, only a terminal can be refreshed, and only Unity plays music.
+		 */
+		public static readonly string[] UNITY_OPTIONS = { "language", "autosave", "obfuscateSave", "transitionCinematicsMode", "uiAnimation", "drawBackgroundEntities", "musicMode", "neutralInterfaceColour", "actionInterfaceColour", "highlightCharacterMode" };
+		public static readonly string[] WINDOWS_OPTIONS = { "language", "autosave", "obfuscateSave", "transitionCinematicsMode", "uiAnimation", "drawBackgroundEntities", "interfaceBeep", "neutralInterfaceColour", "actionInterfaceColour", "highlightCharacterMode" };
+		public static readonly string[] LINUX_OPTIONS = { "language", "autosave", "obfuscateSave", "transitionCinematicsMode", "uiAnimation", "drawBackgroundEntities", "linuxWindowRefresh", "neutralInterfaceColour", "actionInterfaceColour", "highlightCharacterMode" };
+
+		/// <summary>
+		/// The most machines that the active-tile list holds across the cosmos.
+		/// </summary>
+		public const int MAX_ACTIVE_TILES = 4096;
+
+		/*
 		 * TILE IDS
 		 * The ground, air and sky layers share one numbering. 0 is "nothing" in every layer, so
 		 * cells outside a body's map read as empty.
@@ -84,5 +98,48 @@ namespace Game
 			48, 50,
 			51
 		};
+		/// <summary>
+		/// System types (centres) named by the code: the unlit open field, the red wormhole that
+		/// wormholes lead between, and the nebula. An ancient system (a small sun) holds the
+		/// sanctuary's portal and becomes ruined (another small sun) once the portal is used.
+		/// </summary>
+		public const byte SYSTEM_OPEN = 1, SYSTEM_WORMHOLE = 3, SYSTEM_NEBULA = 7, SYSTEM_TYPE_ANCIENT = 5, SYSTEM_TYPE_RUINED = 6;
+		/// <summary>
+		/// The player's home: system 0 and its body 0, the home planet.
+		/// </summary>
+		public const int HOME_SYSTEM = 0, HOME_ENTITY = 0;
+		/// <summary>
+		/// The cosmos is a square grid of systems this many a side, each linked to its neighbours.
+		/// </summary>
+		public const int COSMOS_GRID_SIZE = 10;
+		/// <summary>
+		/// The slots of GameState.ships (the generated ships, then the fleet the player builds) and
+		/// of GameState.signs.
+		/// </summary>
+		public const int MAX_SHIPS = 256, MAX_SIGNS = 64;
+
+		/*
+		 * ENTITIES
+		 * Entity types, as ENTITY_CHARACTERS lists them. ENTITY_NOTHING is also the empty cargo.
+		 */
+		public const byte ENTITY_NOTHING = 0, ENTITY_ROCK = 1, ENTITY_MOON = 2, ENTITY_PLANET = 3, ENTITY_GAS_GIANT = 4, ENTITY_BIG_TYPE_SPACESTATION = 7, ENTITY_GUTTELUS = 8, ENTITY_DRENGELUS = 9, ENTITY_COMET = 12;
+		/// <summary>
+		/// A station's subType: 1 marks a pirate port, 0 an ordinary one.
+		/// </summary>
+		public const byte ENTITY_SUB_TYPE_PIRATE_PORT = 1;
+		public const byte TILE_GROUND_CLEARED = 98, TILE_GROUND_CLEARED_ROCKY = 99;
+
+		/*
+		 * ROOMS
+		 * GameState.room: the screen shown inside the ship or a station. IN_INTERIOR is the
+		 * corridor itself; 2 is not used.
+		 */
+		public const byte DATABASE = 0, BAR = 1, PARTS_SHOP = 3, ADDONS_SHOP = 4, IN_INTERIOR = 5, SCRAP_SHOP = 6, ROCK_BLASTER = 7, PIRATE_HIDEOUT = 8, SPACE_JACK = 9;
+		public const byte BANK = 10, MAZE_BASE = 11, ADMINISTRATION = 12, BRIDGE = 13, CARGO_BAY = 14, ENGINEERING = 15, CREW_QUARTERS = 16, READYROOM = 17;
+		/// <summary>
+		/// GameState.perspective 1 is inside the ship. Docking asks for the corridor by this other
+		/// name, so it equals IN_INTERIOR.
+		/// </summary>
+		public const byte PERSPECTIVE_FIRSTPERSON = 1, PERSPECTIVE_MENU_SHIP_CONTROLS = 5;
 	}
 }

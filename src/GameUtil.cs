@@ -7,6 +7,7 @@ namespace Game
 	/// </summary>
 	static class GameUtil
 	{
+		private static readonly Random random = new Random();
 		/// <summary>
 		/// The cells reached by the last flood, nearest to its start first.
 		/// </summary>
@@ -117,6 +118,335 @@ namespace Game
 			}
 
 			return count;
+		}
+		/*
+		 * CURRENT PLACE
+		 */
+
+		/// <summary>
+		/// The system the player is in, or null outside any system.
+		/// </summary>
+		public static System GetCurrentSystem()
+		{
+			if (GameState.systems == null || GameState.inSystem < 0 || GameState.inSystem >= GameState.systems.Length)
+			{
+				return null;
+			}
+
+			return GameState.systems[GameState.inSystem];
+		}
+
+		/// <summary>
+		/// The body the player is at in the given system, or null when there is none.
+		/// </summary>
+		public static Entity GetCurrentEntity(System system)
+		{
+			if (system == null || system.entities == null || GameState.inEntity < 0 || GameState.inEntity >= system.entities.Length)
+			{
+				return null;
+			}
+
+			return system.entities[GameState.inEntity];
+		}
+
+		public static Entity GetCurrentEntity()
+		{
+			return GetCurrentEntity(GetCurrentSystem());
+		}
+
+		/// <summary>
+		/// Only a star port (entity type 7) takes the ship in. While the player is at one, the
+		/// inside is the station's as well as the ship's.
+		/// </summary>
+		public static bool CanDock(Entity entity)
+		{
+			return entity != null && entity.type == 7;
+		}
+
+		/// <summary>
+		/// A pirate port is a station the generator marked with the pirate subType.
+		/// </summary>
+		public static bool IsEntityPiratePort(System system, Entity entity)
+		{
+			return entity != null && entity.type == Constant.ENTITY_BIG_TYPE_SPACESTATION && entity.subType == Constant.ENTITY_SUB_TYPE_PIRATE_PORT;
+		}
+
+		/*
+		 * PLAYER
+		 */
+
+		/// <summary>
+		/// The player's state for a new cosmos (the species, GameState.doggos, is kept): on the
+		/// bridge of a ship in orbit of the home planet (the system view), with a captain and a first
+		/// officer of the player's species, 1000 chits and a full tank of 10 petroop, at the start of
+		/// the story. The generator then sets the positions in the cosmos and the system.
+		/// </summary>
+		public static void ResetPlayer()
+		{
+			GameState.inSystem = Constant.HOME_SYSTEM;
+			GameState.inEntity = GameState.targetEntity = Constant.HOME_ENTITY;
+			GameState.zoom = GameState.targetZoom = GameState.seekingZoom = GameState.lastZoom = 100;
+			GameState.zoomReal = 100;
+			GameState.perspective = GameState.seekingPerspective = PerspectiveIndex.GAME_3D;
+			GameState.room = GameState.lastRoom = GameState.seekingRoom = RoomIndex.BRIDGE;
+			GameState.cosmosPosX = GameState.cosmosPosZ = GameState.systemPosX = GameState.systemPosZ = GameState.bodyPosX = GameState.bodyPosZ = 0;
+			GameState.flipSide = GameState.shields = GameState.parkingOrbit = GameState.hasFoundSanctuary = false;
+			GameState.dampeners = true;
+			GameState.shipDirection = 0;
+
+			Array.Clear(GameState.inventory);
+			Array.Clear(GameState.crew);
+			Array.Clear(GameState.crewFrames);
+			Array.Clear(GameState.addons);
+			Array.Clear(GameState.shipComponents);
+			Array.Clear(GameState.collectibles);
+			byte species = GameState.doggos ? (byte)7 : (byte)1;
+			GameState.crew[0, 0] = species;
+			GameState.crew[0, 1] = 0;
+			GameState.crew[1, 0] = species;
+			GameState.crew[1, 1] = 1;
+
+			GameState.chits = 1000;
+			GameState.bankChits = GameState.fine = 0;
+			GameState.petroop = GameState.maxPetroop = 10;
+			GameState.storyPoint = StoryIndex.START;
+			GameState.engineColour = 11;
+			GameState.wormholeTargetSystem = -1;
+			GameState.visitedSystems = GameState.rockBlasterHighScore = GameState.viewingTransmission = 0;
+			GameState.cosmosClock = 0;
+			GameState.headline = null;
+			GameState.bounties = new global::System.Collections.Generic.List<int>();
+			GameState.transmissions = new global::System.Collections.Generic.List<Transmission>();
+			GameState.captainsLog = new string[ProgramState.MAX_CAPTAINS_LOG_LINES];
+		}
+
+		/// <summary>
+		/// The rooms that the view from outside opens put the player on their waypoint, so that
+		/// leaving them finds the player at their door; a new game starts on the bridge this way.
+		/// The database's fade must exist before it runs, also in a game loaded there.
+		/// </summary>
+		public static void SetRoom(byte room)
+		{
+			GameState.room = room;
+
+			switch (room)
+			{
+				case Constant.BRIDGE: InteriorUtil.Set3DToWaypoint(0); break;
+				case Constant.CARGO_BAY: InteriorUtil.Set3DToWaypoint(10); break;
+				case Constant.ENGINEERING: InteriorUtil.Set3DToWaypoint(19); break;
+				case Constant.DATABASE: Graphics2D.RefreshDatabaseFade(); break;
+			}
+		}
+
+		/*
+		 * ACTIVE TILES
+		 * Slots before lastActiveTile hold the machines that run every pass; a SystemIndex of -1
+		 * marks a free slot, and firstUnusedActiveTile is the first of those.
+		 */
+
+		/// <summary>
+		/// Lists the machines of every body in the cosmos afresh, as a loaded game starts.
+		/// </summary>
+		public static void CheckCosmosForActiveTiles()
+		{
+			GameState.activeTiles = new ActiveTile[Constant.MAX_ACTIVE_TILES];
+
+			for (int i = 0; i < GameState.activeTiles.Length; i++)
+			{
+				GameState.activeTiles[i] = new ActiveTile(-1, -1, 0, 0);
+			}
+
+			GameState.firstUnusedActiveTile = 0;
+			GameState.lastActiveTile = 0;
+
+			for (int s = 0; s < GameState.systems.Length; s++)
+			{
+				if (GameState.systems[s] != null && GameState.systems[s].entities != null)
+				{
+					for (int e = 0; e < GameState.systems[s].entities.Length; e++)
+					{
+						if (GameState.systems[s].entities[e] != null)
+						{
+							CheckEntityForActiveTiles(GameState.systems[s].entities[e], s, e);
+						}
+					}
+				}
+			}
+
+			SortActiveTiles();
+		}
+
+		/// <summary>
+		/// Adds each machine on the body that is not listed yet, and marks the list dirty when it
+		/// does.
+		/// </summary>
+		public static void CheckEntityForActiveTiles(Entity entity, int systemIndex, int entityIndex)
+		{
+			for (int x = 0; x < entity.GetWidth(); x++)
+			{
+				for (int z = 0; z < entity.GetEditableDepth(); z++)
+				{
+					if (TileUtil.AirTileTypeIsActive(entity.GetAirRaw(x, z)) && !ActiveTileIsListed(systemIndex, entityIndex, x, z) && GameState.firstUnusedActiveTile < GameState.activeTiles.Length)
+					{
+						GameState.activeTiles[GameState.firstUnusedActiveTile] = new ActiveTile(systemIndex, entityIndex, x, z);
+						GameState.lastActiveTile = Math.Max(GameState.lastActiveTile, GameState.firstUnusedActiveTile + 1);
+						GameState.activeTilesDirty = true;
+						UpdateFirstFreeActiveTile();
+					}
+				}
+			}
+		}
+
+		private static bool ActiveTileIsListed(int systemIndex, int entityIndex, int x, int z)
+		{
+			for (int i = 0; i < GameState.lastActiveTile; i++)
+			{
+				ActiveTile tile = GameState.activeTiles[i];
+				if (tile.SystemIndex == systemIndex && tile.EntityIndex == entityIndex && tile.X == x && tile.Z == z)
+				{
+					return true;
+				}
+			}
+
+			return false;
+		}
+
+		public static void UpdateFirstFreeActiveTile()
+		{
+			int i = 0;
+			while (i < GameState.activeTiles.Length && GameState.activeTiles[i].SystemIndex != -1)
+			{
+				i++;
+			}
+
+			GameState.firstUnusedActiveTile = i;
+		}
+
+		/// <summary>
+		/// Groups the listed tiles by system and entity, so a body's machines run one after another
+		/// and share one flood-fill state, and packs the free slots at the end.
+		/// </summary>
+		public static void SortActiveTiles()
+		{
+			int used = 0;
+			for (int i = 0; i < GameState.lastActiveTile; i++)
+			{
+				if (GameState.activeTiles[i].SystemIndex != -1)
+				{
+					ActiveTile tile = GameState.activeTiles[i];
+					int j = used;
+					// An insertion sort keeps the tiles of one body in the order they were found.
+					while (j > 0 && (GameState.activeTiles[j - 1].SystemIndex > tile.SystemIndex || GameState.activeTiles[j - 1].SystemIndex == tile.SystemIndex && GameState.activeTiles[j - 1].EntityIndex > tile.EntityIndex))
+					{
+						GameState.activeTiles[j] = GameState.activeTiles[j - 1];
+						j--;
+					}
+					GameState.activeTiles[j] = tile;
+					used++;
+				}
+			}
+
+			for (int i = used; i < GameState.lastActiveTile; i++)
+			{
+				GameState.activeTiles[i] = new ActiveTile(-1, -1, 0, 0);
+			}
+
+			GameState.lastActiveTile = used;
+			GameState.activeTilesDirty = false;
+			UpdateFirstFreeActiveTile();
+		}
+
+		/*
+		 * BACKGROUND
+		 */
+
+		/// <summary>
+		/// The wind: clouds (sky 197 and 198) drift one cell east, wrapping round the map, and now
+		/// and then one grows beside another or thins away.
+		/// </summary>
+		public static void ProcessClouds(Entity entity)
+		{
+			int width = entity.GetWidth();
+
+			for (int z = 0; z < entity.GetEditableDepth(); z++)
+			{
+				byte wrapped = entity.GetSkyRaw(width - 1, z);
+				for (int x = width - 1; x > 0; x--)
+				{
+					MoveCloud(entity, x - 1, x, z);
+				}
+				if (wrapped == 197 || wrapped == 198)
+				{
+					if (entity.GetSkyRaw(0, z) == 0) { entity.SetSkyRaw(0, z, wrapped); }
+					if (entity.GetSkyRaw(width - 1, z) == wrapped) { entity.SetSkyRaw(width - 1, z, 0); }
+				}
+			}
+
+			int cloudX = random.Next(width);
+			int cloudZ = random.Next(entity.GetEditableDepth());
+			if (entity.GetSkyRaw(cloudX, cloudZ) == 197)
+			{
+				if (random.Next(2) == 0)
+				{
+					entity.SetSkyRaw(cloudX, cloudZ, 0);
+				}
+				else if (cloudZ + 1 < entity.GetEditableDepth() && entity.GetSkyRaw(cloudX, cloudZ + 1) == 0)
+				{
+					entity.SetSkyRaw(cloudX, cloudZ + 1, 197);
+				}
+			}
+		}
+
+		private static void MoveCloud(Entity entity, int fromX, int toX, int z)
+		{
+			byte sky = entity.GetSkyRaw(fromX, z);
+			if ((sky == 197 || sky == 198) && entity.GetSkyRaw(toX, z) == 0)
+			{
+				entity.SetSkyRaw(toX, z, sky);
+				entity.SetSkyRaw(fromX, z, 0);
+			}
+		}
+
+		/// <summary>
+		/// The shooting star falls one cell down and right a step. Once below the screen it starts
+		/// again from a random point above it, so a while may pass before it is seen again.
+		/// </summary>
+		public static void ProcessShootingStar()
+		{
+			GameState.shootingStarX++;
+			GameState.shootingStarY++;
+
+			if (GameState.shootingStarY >= ProgramState.screenHeight)
+			{
+				GameState.shootingStarX = -256 + random.Next(768);
+				GameState.shootingStarY = -random.Next(256);
+			}
+		}
+
+		/*
+		 * BOUNTIES
+		 */
+
+		/// <summary>
+		/// The ships with a bounty on them, from their indices in GameState.bounties. The selection
+		/// is kept inside the list.
+		/// </summary>
+		public static void UpdateBountyShips()
+		{
+			GameState.transientBountyShips = new global::System.Collections.Generic.List<Ship>();
+
+			foreach (int shipIndex in GameState.bounties)
+			{
+				if (GameState.ships != null && shipIndex >= 0 && shipIndex < GameState.ships.Length && GameState.ships[shipIndex] != null)
+				{
+					GameState.transientBountyShips.Add(GameState.ships[shipIndex]);
+				}
+			}
+
+			if (GameState.selectedShip >= GameState.transientBountyShips.Count)
+			{
+				GameState.selectedShip = 0;
+			}
 		}
 	}
 }

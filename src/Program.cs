@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace Game
 {
@@ -21,6 +22,8 @@ namespace Game
         private static IntroProcessor introProcessor;
         private static IntroRenderer introRenderer;
         private static SplashRenderer splashRenderer;
+        private static MenuProcessor menuProcessor;
+        private static MenuRenderer menuRenderer;
         private static long lastFlash;
 
         static void Main()
@@ -74,16 +77,23 @@ namespace Game
 
             ProgramState.availableLanguages.Sort();
             ProgramState.languageSelector = (byte)Math.Max(0, ProgramState.availableLanguages.IndexOf("english"));
+            ReadUtil.LoadConfig();
             InitialisationUtil.SwitchLanguage(ProgramState.availableLanguages[ProgramState.languageSelector]);
             Resource.Initialise();
             // SpaceDrawUtil and CosmosRenderer read the cosmos name's length as they start.
             GameState.cosmosName = "";
+            // The planet that circles the sun behind the menu.
+            GameState.menuPlanet = new Entity("", 3, 1, 40, 0, 0);
+            GameState.menuSystem = new System("", 12, 0, 0, 0);
+            GameState.menuSystem.entities = new Entity[] { GameState.menuPlanet };
 
             input = new Input();
             beeper = new Beeper();
             introProcessor = new IntroProcessor(input, beeper);
             introRenderer = new IntroRenderer();
             splashRenderer = new SplashRenderer();
+            menuProcessor = new MenuProcessor(input, beeper);
+            menuRenderer = new MenuRenderer();
             ProgramState.mode = Resource.Program.Splash;
             ProgramState.creditsSplashPosition = 0;
         }
@@ -110,6 +120,16 @@ namespace Game
                 case Resource.Program.Intro:
                     introProcessor.Process();
                     break;
+                case Resource.Program.Saving:
+                case Resource.Program.Menu:
+                    menuProcessor.Process();
+                    // A save started from the game shows the menu until it has finished, then
+                    // goes on to the mode that the save asked for.
+                    if (ProgramState.mode == Resource.Program.Saving && ProgramState.savingTick <= 0 && (WriteUtil.saveThread.IsCompleted || WriteUtil.saveThread.Status == TaskStatus.Created))
+                    {
+                        ProgramState.mode = ProgramState.transitionToMode;
+                    }
+                    break;
             }
 
             Graphics2D.Clear();
@@ -121,6 +141,10 @@ namespace Game
                     break;
                 case Resource.Program.Intro:
                     introRenderer.Draw();
+                    break;
+                case Resource.Program.Saving:
+                case Resource.Program.Menu:
+                    menuRenderer.Draw();
                     break;
             }
 

@@ -30,7 +30,10 @@ namespace Game
 		public static byte mode = 2, transitionToMode = 4, menuMode, musicTrack, transitionStage;
 		public static bool isWindows, isUnity, flash, keyLock, showUi = true, showDebug, loading, typing, optionsModified;
 		public static int creditsSplashPosition, transitionDoor, optionsChoice, menuStarsX, messageQuantity;
-		public static float menuZoom, menuTitlePosition, menuButtonPosition;
+		/// <summary>
+		/// The menu's title slides down into place and its buttons up from below the screen.
+		/// </summary>
+		public static float menuZoom, menuTitlePosition = -4, menuButtonPosition = screenHeight + 2;
 		public static short savingTick, wipeColour;
 		public static byte lastMessageResource;
 		public static long lastAutosaveUpdate;
@@ -51,6 +54,12 @@ namespace Game
 		public static bool obfuscatePlayerData, uiAnimation = true, drawBackgroundEntities = true, beeperOn, refreshLinuxTerminalOnDraw, highlightCharacterMode;
 		public static byte transitionCinematicsMode = 1, musicMode, languageSelector;
 		public static ConsoleColor neutralInterfaceColour = ConsoleColor.DarkBlue, actionInterfaceColour = ConsoleColor.DarkCyan;
+
+		/// <summary>
+		/// The folder for the saves and the config: SPACE_GAME_DIR when set, else "space-game" in
+		/// the user's application data.
+		/// </summary>
+		public static string saveFolder = Environment.GetEnvironmentVariable("SPACE_GAME_DIR") ?? global::System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "space-game");
 
 		public static Language language;
 		public static List<string> availableLanguages = new List<string>();

@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 
 namespace Game
@@ -30,6 +31,38 @@ namespace Game
 			ProgramState.message = warning;
 			ProgramState.messageIsWarning = true;
 			ProgramState.messageTime = GetMillis();
+		}
+
+		/// <summary>
+		/// Autosave counts its interval from now.
+		/// </summary>
+		public static void ResetAutoSave()
+		{
+			ProgramState.lastAutosaveUpdate = GetMillis();
+		}
+
+		/// <summary>
+		/// Opens a web link with the platform's own opener. Where there is none, such as a machine
+		/// with no desktop, a warning says so.
+		/// </summary>
+		public static void OpenLink(string link)
+		{
+			try
+			{
+				if (OperatingSystem.IsWindows())
+				{
+					Process.Start(new ProcessStartInfo(link) { UseShellExecute = true });
+				}
+				else
+				{
+					// The opener's own output is caught, so it does not write over the screen.
+					Process.Start(new ProcessStartInfo(OperatingSystem.IsMacOS() ? "open" : "xdg-open", link) { RedirectStandardOutput = true, RedirectStandardError = true });
+				}
+			}
+			catch (Exception)
+			{
+				SetWarning(ProgramState.language.GetText("warnNoLink"));
+			}
 		}
 
 		/// <summary>

@@ -55,7 +55,7 @@ namespace Game
             GameState.bufferedIntroImage = new short[ProgramState.screenWidth, ProgramState.screenHeight * 2];
             GameState.fadeImage = new short[ProgramState.midScreenX, ProgramState.screenHeight];
             ImageDrawUtil.WipeBuffer(GameState.fadeImage, Colour.blank);
-            wallTextures = new WallTexture[] { new WallTexture(false), new WallTexture(true) };
+            wallTextures = new WallTexture[] { new WallTexture(false), new WallTexture(true), new WallTexture(false), new WallTexture(false), new WallTexture(false), new WallTexture(false), new WallTexture(false) };
         }
 
         /// <summary>

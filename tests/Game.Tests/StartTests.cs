@@ -9,7 +9,7 @@ namespace Game.Tests
     /// The start (job 1): the splash and the intro as the frame loop runs them, and a key that
     /// leaves the intro for the menu.
     /// </summary>
-    public class StartTests
+    public class StartTests : TempSaveFolder
     {
         internal static string Row(int y)
         {
