@@ -116,7 +116,7 @@ namespace Game
 			if (GameState.transientReflectionX >= 0 && GameState.transientReflectionX < width
 					&& GameState.transientReflectionZ >= 0 && GameState.transientReflectionZ < editableDepth)
 			{
-				GameState.transientReflectionTile = entity.GetGround(GameState.transientReflectionX, GameState.transientReflectionZ);
+				GameState.transientReflectionTile = entity.GetGround(GameState.transientReflectionX + (GameState.flipSide ? editableWidth : 0), GameState.transientReflectionZ);
 			}
 			else
 			{
@@ -320,7 +320,7 @@ namespace Game
 					{
 						GameState.bodyCamPosX--;
 						GameState.tileFrame--;
-						if (GameState.tileFrame < 0)
+						if (GameState.tileFrame > 2)
 						{
 							GameState.tileFrame = 2;
 						}
@@ -329,7 +329,7 @@ namespace Game
 					{
 						GameState.bodyCamPosX++;
 						GameState.tileFrame--;
-						if (GameState.tileFrame < 0)
+						if (GameState.tileFrame > 2)
 						{
 							GameState.tileFrame = 2;
 						}
@@ -338,7 +338,7 @@ namespace Game
 					{
 						GameState.bodyCamPosZ--;
 						GameState.tileFrame--;
-						if (GameState.tileFrame < 0)
+						if (GameState.tileFrame > 2)
 						{
 							GameState.tileFrame = 2;
 						}
@@ -347,7 +347,7 @@ namespace Game
 					{
 						GameState.bodyCamPosZ++;
 						GameState.tileFrame--;
-						if (GameState.tileFrame < 0)
+						if (GameState.tileFrame > 2)
 						{
 							GameState.tileFrame = 2;
 						}
@@ -544,7 +544,7 @@ namespace Game
 			{
 				Sign sign = GameState.signs[i];
 
-				if (sign != null && sign.x == x && sign.z == z)
+				if (sign != null && sign.x == x && sign.z == z && sign.systemIndex == GameState.inSystem && sign.entityIndex == GameState.inEntity)
 				{
 					matchingIndex = i;
 				}
@@ -2450,7 +2450,7 @@ namespace Game
 				Transmission curTrans = GameUtil.GetCurrentTransmission();
 				// The damage transmission is not sent again while it is already the current
 				// transmission.
-				if (curTrans != null && !curTrans.text.Equals(ProgramState.language.GetText("spaceStationDamage")))
+				if (curTrans == null || !curTrans.text.Equals(ProgramState.language.GetText("spaceStationDamage")))
 				{
 					GameUtil.SendTransmission(Constant.CONT_SYS, GameState.inSystem, GameState.inEntity, ProgramState.language.GetText("spaceStationDamage"));
 				}

@@ -427,6 +427,8 @@ namespace Game
 					int cityX = random.Next(width);
 					int cityZ = random.Next(depth);
 					Blob(planet, cityX, cityZ, 2, Constant.TILE_GROUND_YARD);
+					// Each city sells petroop at a pump in its middle.
+					planet.SetGround(cityX, cityZ, TILE_GROUND_FUEL_PUMP);
 
 					for (int x = cityX - 4; x <= cityX + 4; x++)
 					{
@@ -468,8 +470,8 @@ namespace Game
 		}
 
 		/// <summary>
-		/// A deck of cleared ground with a row of fuel pumps above the landing point (the middle)
-		/// and a yard below it where ships beam cargo down.
+		/// A deck of cleared ground round the landing point (the middle) and a yard below it where
+		/// ships beam cargo down.
 		/// </summary>
 		private static Entity Station(string name, int distance, bool piratePort)
 		{
@@ -481,11 +483,6 @@ namespace Game
 				{
 					station.SetGroundRaw(x, z, z >= 19 && x < 28 ? Constant.TILE_GROUND_YARD : Constant.TILE_GROUND_CLEARED);
 				}
-			}
-
-			for (int x = 28; x <= 36; x += 4)
-			{
-				station.SetGroundRaw(x, 12, TILE_GROUND_FUEL_PUMP);
 			}
 
 			return station;

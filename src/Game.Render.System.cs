@@ -172,7 +172,7 @@ namespace Game
                     // system's coordinates.
                     if (ship.cosmosX == system.x && ship.cosmosZ == system.z)
                     {
-                        if (ship.orders.Count > 0)
+                        if (ship.orders.Count > 0 && ship.orders[ship.orderIndex][0] == GameState.inSystem)
                         {
                             // The order's element 1 is used as an index into this system's
                             // entities.

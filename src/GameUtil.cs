@@ -155,6 +155,15 @@ namespace Game
 		}
 
 		/// <summary>
+		/// Whether a star lights the system's bodies: the open field, the red wormhole and the
+		/// nebula have none.
+		/// </summary>
+		public static bool IsSystemLit(System system)
+		{
+			return system.type != Constant.SYSTEM_OPEN && system.type != Constant.SYSTEM_NEBULA && system.type != Constant.SYSTEM_WORMHOLE;
+		}
+
+		/// <summary>
 		/// Only a star port (entity type 7) takes the ship in. While the player is at one, the
 		/// inside is the station's as well as the ship's.
 		/// </summary>
@@ -169,6 +178,176 @@ namespace Game
 		public static bool IsEntityPiratePort(System system, Entity entity)
 		{
 			return entity != null && entity.type == Constant.ENTITY_BIG_TYPE_SPACESTATION && entity.subType == Constant.ENTITY_SUB_TYPE_PIRATE_PORT;
+		}
+
+		/// <summary>
+		/// The index of the system at the cosmos coordinates (x, z), or -1 when none lies there.
+		/// </summary>
+		public static int FindSystemIndex(int x, int z)
+		{
+			for (int i = 0; i < GameState.systemCount; i++)
+			{
+				if (GameState.systems[i] != null && GameState.systems[i].x == x && GameState.systems[i].z == z)
+				{
+					return i;
+				}
+			}
+
+			return -1;
+		}
+
+		/*
+		 * VIEWS AND TRAVEL
+		 * GameState.zoom is 1 on the cosmos map, 100 in a system and 500 on a body; perspective 0
+		 * is the view from outside and 1 inside the ship.
+		 */
+
+		/// <summary>
+		/// Starts the door transition to the view at this zoom and perspective, in the room the
+		/// player is in (a caller that leaves a room sets GameState.room first).
+		/// </summary>
+		public static void Transition(int zoom, byte perspective)
+		{
+			Transition(zoom, perspective, GameState.room);
+		}
+
+		/// <summary>
+		/// Starts the door transition: the door closes, the view changes to these while the
+		/// screen is covered (GameProcessor.ProcessTransitions), and the door opens again.
+		/// </summary>
+		public static void Transition(int zoom, byte perspective, byte room)
+		{
+			GameState.seekingZoom = zoom;
+			GameState.seekingPerspective = perspective;
+			GameState.seekingRoom = room;
+			ProgramState.transitionStage = 1;
+		}
+
+		/// <summary>
+		/// The zoom the view eases to, by a quarter every 40 ms (OverviewProcessor).
+		/// </summary>
+		public static void SetZoom(int zoom)
+		{
+			GameState.targetZoom = zoom;
+		}
+
+		/// <summary>
+		/// Each flagging gives the next flag colour, and after the last one takes the flag off.
+		/// </summary>
+		public static void FlagSystem(System system)
+		{
+			system.flag = (byte)((system.flag + 1) % Constant.FLAG_COLOURS.Length);
+		}
+
+		public static void FlagEntity(Entity entity)
+		{
+			entity.flag = (byte)((entity.flag + 1) % Constant.FLAG_COLOURS.Length);
+		}
+
+		/// <summary>
+		/// The cosmos map asks for a system's name; GameProcessor takes the typed text on Enter.
+		/// </summary>
+		public static void InitialiseSearchForSystem()
+		{
+			GameState.searchingForSystem = true;
+			ProgramState.typing = true;
+			ProgramState.typedString = "";
+		}
+
+		/// <summary>
+		/// Aims the wormhole at the first wormhole system after the current one in the systems'
+		/// order, coming round to the start, so the current one is found last. False when the
+		/// cosmos has none.
+		/// </summary>
+		public static bool TargetNextWormhole()
+		{
+			for (int i = 1; i <= GameState.systemCount; i++)
+			{
+				int index = (GameState.inSystem + i) % GameState.systemCount;
+				if (GameState.systems[index] != null && GameState.systems[index].type == Constant.SYSTEM_WORMHOLE)
+				{
+					GameState.wormholeTargetSystem = index;
+					return true;
+				}
+			}
+
+			return false;
+		}
+
+		/// <summary>
+		/// The half height of the ellipse (twice as wide) on which the ship circles a body of
+		/// this type, just outside the body as SpaceDrawUtil draws it. It stays within the 9 rows
+		/// and 18 columns around the body inside which the ship may land.
+		/// </summary>
+		public static int GetOrbitSize(byte entityType)
+		{
+			switch (entityType)
+			{
+				case Constant.ENTITY_GAS_GIANT: return 7;
+				case Constant.ENTITY_PLANET: return 6;
+				case Constant.ENTITY_MOON: return 5;
+				default: return 3;
+			}
+		}
+
+		public static int GetSystemOrbitSize(byte systemType)
+		{
+			return Constant.SYSTEM_ORBIT_SIZES[systemType];
+		}
+
+		public static short GetFactionColour(int faction)
+		{
+			return Constant.FACTION_COLOURS[faction];
+		}
+
+		/*
+		 * TRANSMISSIONS
+		 */
+
+		/// <summary>
+		/// The transmission the panel shows, or null while there is none.
+		/// </summary>
+		public static Transmission GetCurrentTransmission()
+		{
+			if (GameState.transmissions == null || GameState.viewingTransmission < 0 || GameState.viewingTransmission >= GameState.transmissions.Count)
+			{
+				return null;
+			}
+
+			return GameState.transmissions[GameState.viewingTransmission];
+		}
+
+		/// <summary>
+		/// Sends a transmission from the speaker with this portrait frame, from nowhere in
+		/// particular, from a system, or from a body in a system.
+		/// </summary>
+		public static void SendTransmission(byte frame, string text)
+		{
+			AddTransmission(new Transmission(frame, text));
+		}
+
+		public static void SendTransmission(byte frame, int systemIndex, string text)
+		{
+			AddTransmission(new Transmission(frame, systemIndex, text));
+		}
+
+		public static void SendTransmission(byte frame, int systemIndex, int entityIndex, string text)
+		{
+			AddTransmission(new Transmission(frame, systemIndex, entityIndex, text));
+		}
+
+		/// <summary>
+		/// A new transmission becomes the current one, unseen, so its indicator flashes.
+		/// </summary>
+		private static void AddTransmission(Transmission transmission)
+		{
+			if (GameState.transmissions == null)
+			{
+				GameState.transmissions = new global::System.Collections.Generic.List<Transmission>();
+			}
+
+			GameState.transmissions.Add(transmission);
+			GameState.viewingTransmission = GameState.transmissions.Count - 1;
 		}
 
 		/*
@@ -235,7 +414,124 @@ namespace Game
 				case Constant.CARGO_BAY: InteriorUtil.Set3DToWaypoint(10); break;
 				case Constant.ENGINEERING: InteriorUtil.Set3DToWaypoint(19); break;
 				case Constant.DATABASE: Graphics2D.RefreshDatabaseFade(); break;
+				// A game loaded at a card table or in the maze starts that game afresh.
+				case Constant.SPACE_JACK: MiniGameUtil.ResetSpacejack(); break;
+				case Constant.MAZE_BASE: MiniGameUtil.ResetMazeBase(); break;
 			}
+		}
+
+		/*
+		 * BODY VIEW
+		 */
+
+		/// <summary>
+		/// The map tile under the player from the body position. A round body's near side starts
+		/// at bodyPosX -W and its far side, W columns on, at the same bodyPosX; a flat body is
+		/// centred on bodyPosX 0.
+		/// </summary>
+		public static void UpdateTransientPosition(Entity entity)
+		{
+			int width = entity.GetEditableWidth();
+			GameState.transientPlayerTileX = GameState.bodyPosX + (entity.CanFlip() ? width + (GameState.flipSide ? width : 0) : width / 2);
+			GameState.transientPlayerTileZ = GameState.bodyPosZ + entity.GetEditableDepth() / 2;
+		}
+
+		/// <summary>
+		/// Whether a star at the centre can be drained: the centres that Downgrade changes.
+		/// </summary>
+		public static bool SystemHasSun(System system)
+		{
+			return Constant.SYSTEM_CENTRE_DECAY_RESULT[system.type] != system.type;
+		}
+
+		/// <summary>
+		/// Changes one of the body's ratings: SCIENCE, TOURISM or PRODUCTION.
+		/// </summary>
+		public static void ModifyEntityRating(Entity entity, int rating, int delta)
+		{
+			switch (rating)
+			{
+				case Constant.SCIENCE: entity.ratingScience += delta; break;
+				case Constant.TOURISM: entity.ratingTourism += delta; break;
+				case Constant.PRODUCTION: entity.ratingProduction += delta; break;
+			}
+		}
+
+		/// <summary>
+		/// Opens the sign dialog for the tile: what is typed next becomes the sign's text.
+		/// </summary>
+		public static void InitialiseSign(int systemIndex, int entityIndex, int x, int z)
+		{
+			GameState.placeSignInSystem = systemIndex;
+			GameState.placeSignOnEntity = entityIndex;
+			GameState.placeSignAtX = x;
+			GameState.placeSignAtZ = z;
+			GameState.placingSign = true;
+			ProgramState.typing = true;
+			ProgramState.typedString = "";
+		}
+
+		/// <summary>
+		/// Adds the sign after the others, while there is room.
+		/// </summary>
+		public static void PlaceSign(string text, int systemIndex, int entityIndex, int x, int z)
+		{
+			if (GameState.signCount < Constant.MAX_SIGNS)
+			{
+				GameState.signs[GameState.signCount++] = new Sign(text, systemIndex, entityIndex, x, z);
+			}
+		}
+
+		/*
+		 * CREW AND FLEET
+		 * crew[i, 0] is a member's species (0 marks an empty slot) and crew[i, 1] the position.
+		 */
+
+		/// <summary>
+		/// The first crew member in the position, or -1.
+		/// </summary>
+		public static int GetCrewIndexOfType(byte position)
+		{
+			for (int i = 0; i < GameState.crew.GetLength(0); i++)
+			{
+				if (GameState.crew[i, 0] != 0 && GameState.crew[i, 1] == position)
+				{
+					return i;
+				}
+			}
+
+			return -1;
+		}
+
+		public static void RemoveCrew(int index)
+		{
+			GameState.crew[index, 0] = 0;
+			GameState.crew[index, 1] = 0;
+		}
+
+		/// <summary>
+		/// A new ship of the player's fleet (faction 4) from the ship factory: it sets off from the
+		/// player's tile with the crew member at crewIndex in command, and costs the chosen menu
+		/// item's price. False when every ship slot is taken.
+		/// </summary>
+		public static bool AddShip(int crewIndex)
+		{
+			if (GameState.shipCount >= GameState.ships.Length)
+			{
+				return false;
+			}
+
+			System system = GetCurrentSystem();
+			Entity entity = GetCurrentEntity(system);
+			GameState.ships[GameState.shipCount++] = new Ship(LanguageUtil.GenerateUnknownName(), 4, GameState.crew[crewIndex, 0], GameState.engineColour,
+				system.x, system.z, entity.x, entity.z, GameState.transientPlayerTileX, GameState.transientPlayerTileZ, true);
+
+			if (!GameState.unlimitedMode)
+			{
+				GameState.chits -= GameState.currentMenu[GameState.menuChoice].BuyPrice;
+			}
+
+			return true;
 		}
 
 		/*

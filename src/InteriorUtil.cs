@@ -138,5 +138,49 @@ namespace Game
 			GameState.camera3dZ = 8 * GameState.player3dZ;
 			GameState.camera3dAngleY = 45 * GameState.player3dDirection;
 		}
+
+		/// <summary>
+		/// Puts the trophies found in the ready room's trophy cases: collectible 240 + i stands in
+		/// the i-th case tile of the layout, row by row. The other things in entities3d stay.
+		/// </summary>
+		public static void UpdateInteriorShelves()
+		{
+			Entity3D[] entities = new Entity3D[GameState.entityCount3d + Collectible.SIZE];
+			int count = 0;
+
+			for (int i = 0; i < GameState.entityCount3d; i++)
+			{
+				if (!IsTrophyCase(GameState.entities3d[i].tileX, GameState.entities3d[i].tileZ))
+				{
+					entities[count++] = GameState.entities3d[i];
+				}
+			}
+
+			int slot = 0;
+
+			for (int row = 0; row < InteriorMap.INTERIOR_LAYOUT.Length; row++)
+			{
+				for (int x = 0; x < InteriorMap.INTERIOR_LAYOUT[row].Length; x++)
+				{
+					if (IsTrophyCase(x, InteriorMap.LAYOUT_TOP_Z - row))
+					{
+						if (slot < Collectible.SIZE && AttributeUtil.Contains(GameState.collectibles, (byte)(240 + slot)))
+						{
+							entities[count++] = new Entity3D(x, InteriorMap.LAYOUT_TOP_Z - row, (byte)(240 + slot));
+						}
+						slot++;
+					}
+				}
+			}
+
+			GameState.entities3d = entities;
+			GameState.entityCount3d = count;
+		}
+
+		private static bool IsTrophyCase(int x, int z)
+		{
+			int row = InteriorMap.LAYOUT_TOP_Z - z;
+			return row >= 0 && row < InteriorMap.INTERIOR_LAYOUT.Length && x >= 0 && x < InteriorMap.INTERIOR_LAYOUT[row].Length && InteriorMap.INTERIOR_LAYOUT[row][x] == 't';
+		}
 	}
 }

@@ -87,5 +87,15 @@ namespace Game
 			degrees %= 360;
 			return degrees < 0 ? degrees + 360 : degrees;
 		}
+
+		/// <summary>
+		/// The direction of the point (x, z) from the origin in degrees (0..359), counted
+		/// counter-clockwise from up (-z) as GetArrowDirection counts: 0 above, 90 left, 180 below,
+		/// 270 right. Its Sin and Cos are the x and z of a pull from the point back to the origin.
+		/// </summary>
+		public static double ATanFull(double x, double z)
+		{
+			return WrapValue(Math.Atan2(-x, -z) * 180 / Math.PI);
+		}
 	}
 }

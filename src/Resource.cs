@@ -31,7 +31,10 @@ namespace Game
         /// </summary>
         public static Slide[] introSlides;
         public static Fade[] introFades;
-        public static short[][,] items = new short[256][,];
+        /// <summary>
+        /// Pictures by id: 0-255 the tiles and items, 256-258 the ships the ship factory builds.
+        /// </summary>
+        public static short[][,] items = new short[259][,];
         public static short[,] tv, bridgeScene, planetSkybox;
         public static WallTexture[] wallTextures;
 

@@ -375,7 +375,7 @@ internal class Sdars
     public const short ACTION_INTERFACE = 103;
     public const short ACTION_SEARCH = 104;
     public const short ACTION_PAN = 105;
-    public const short ACTION_DONT_PAN = 1065;
+    public const short ACTION_DONT_PAN = 106;
     public const short ACTION_MAGIC = 107;
     public const short ACTION_DESTRUCT = 108;
     /// <summary>
@@ -383,6 +383,13 @@ internal class Sdars
     /// an index.
     /// </summary>
     public const short MAX_ACTIONS = 109;
+    /// <summary>
+    /// Another version's names for the ids of BODY_CONTEXT_MENU and CTRL_VERTICAL_MENU.
+    /// </summary>
+    public const short BODY_WORK_SIGN = ACTION_PLACE_SIGN, BODY_INFO = ACTION_INFO, BODY_DOCK_INTERFACE = ACTION_INTERFACE, BODY_WORK_TOGGLE_TILE = ACTION_TOGGLE,
+        BODY_WORK_FLIP_SIDE = ACTION_FLIP, BODY_BEAM_UP = ACTION_BEAM_IN, BODY_BUILD = ACTION_BUILD, BODY_TILE_MENU = ACTION_BUILD_MENU_TOGGLE,
+        BODY_DECONSTRUCT = ACTION_DECONSTRUCT, BODY_COLLECT = ACTION_COLLECT, BODY_MINE = ACTION_MINE, BACK_TO_MAIN = ACTION_ZOOM_OUT,
+        CONTROL_1_UP = ACTION_CTRL_CURSOR_UP, CONTROL_1_DOWN = ACTION_CTRL_CURSOR_DOWN;
 
     /// <summary>
     /// Tick lengths; the callers decide which one to wait between frames.

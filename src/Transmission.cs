@@ -56,9 +56,9 @@ namespace Game
 			this.bodyX = bodyX;
 			this.bodyY = bodyZ;
 			this.text = text.Replace("<comma/>", ",").Replace("<colon/>", ":");
-			// The count is taken from the unescaped text. It counts "<br/>" separators and is
+			// The count is taken from the unescaped text: the lines between "<br/>" separators,
 			// never less than 1.
-			lineCount = text.Split("<br/>").Length - 1;
+			lineCount = text.Split("<br/>").Length;
 			if (lineCount < 1) { lineCount = 1; }
 		}
 

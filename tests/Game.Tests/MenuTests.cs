@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Threading;
+using System.Threading.Tasks;
 using Game;
 using Xunit;
 
@@ -122,7 +123,7 @@ namespace Game.Tests
             Assert.True(GameState.doggos);
             Press(ConsoleKey.G, 'g');
             // Keys only warn while the generation runs.
-            Thread.Sleep(20);
+            SpinWait.SpinUntil(() => WriteUtil.generationThread.Status == TaskStatus.Running, 1000);
             Press(ConsoleKey.L, 'l');
             Assert.Equal(2, ProgramState.menuMode);
 

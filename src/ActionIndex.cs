@@ -1,0 +1,10 @@
+namespace Game
+{
+    /// <summary>
+    /// Another version's names for the ids that ActionUtil.CanPerform takes.
+    /// </summary>
+    static class ActionIndex
+    {
+        public const int Hyperjump = 1;
+    }
+}
