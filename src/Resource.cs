@@ -32,6 +32,10 @@ namespace Game
         public static Slide[] introSlides;
         public static Fade[] introFades;
         /// <summary>
+        /// The cutscenes, by GameState.cutsceneIndex.
+        /// </summary>
+        public static Cutscene[] cutscenes;
+        /// <summary>
         /// Pictures by id: 0-255 the tiles and items, 256-258 the ships the ship factory builds.
         /// </summary>
         public static short[][,] items = new short[259][,];
@@ -55,6 +59,9 @@ namespace Game
                 new Slide(100)
             };
             introFades = new Fade[0];
+            cutscenes = new Cutscene[2];
+            cutscenes[Constant.CUTSCENE_CYSTARS] = new Cutscene(new CutsceneSlide[] { CutsceneTextSlide("cutsceneCystars0"), CutsceneTextSlide("cutsceneCystars1"), CutsceneTextSlide("cutsceneCystars2") });
+            cutscenes[Constant.CUTSCENE_FUNNEL] = new Cutscene(new CutsceneSlide[] { CutsceneTextSlide("cutsceneFunnel0"), CutsceneTextSlide("cutsceneFunnel1"), CutsceneTextSlide("cutsceneFunnel2") });
             GameState.bufferedIntroImage = new short[ProgramState.screenWidth, ProgramState.screenHeight * 2];
             GameState.fadeImage = new short[ProgramState.midScreenX, ProgramState.screenHeight];
             ImageDrawUtil.WipeBuffer(GameState.fadeImage, Colour.blank);
@@ -62,13 +69,27 @@ namespace Game
         }
 
         /// <summary>
-        /// A slide of up to three lines, split from the text at its line breaks, typed in below
-        /// the picture.
+        /// A slide of up to three lines, typed in below the picture.
         /// </summary>
         private static Slide TextSlide(string key)
         {
+            string[] lines = Lines(key);
+            return new Slide(0, lines[0], lines[1], lines[2], 18, ProgramState.screenHeight - 12, 600);
+        }
+
+        private static CutsceneSlide CutsceneTextSlide(string key)
+        {
+            string[] lines = Lines(key);
+            return new CutsceneSlide(0, lines[0], lines[1], lines[2], 400);
+        }
+
+        /// <summary>
+        /// The first three lines of a text, split at its line breaks; missing ones are empty.
+        /// </summary>
+        private static string[] Lines(string key)
+        {
             string[] lines = ProgramState.language.GetText(key).Split("<br/>");
-            return new Slide(0, lines[0], lines.Length > 1 ? lines[1] : "", lines.Length > 2 ? lines[2] : "", 18, ProgramState.screenHeight - 12, 600);
+            return new string[] { lines[0], lines.Length > 1 ? lines[1] : "", lines.Length > 2 ? lines[2] : "" };
         }
     }
 }
