@@ -131,9 +131,8 @@ namespace Game
                         }
                         else
                         {
-                            // Wraps to the last ship. With an empty list this sets the index to
-                            // -1, which the lookup below guards against through the Count check.
-                            GameState.selectedShip = GameState.transientBountyShips.Count - 1;
+                            // Wraps to the last ship; with an empty list it stays 0.
+                            GameState.selectedShip = global::System.Math.Max(GameState.transientBountyShips.Count - 1, 0);
                         }
                         Sdars.Reset();
                         break;

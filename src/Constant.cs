@@ -235,6 +235,53 @@ namespace Game
 		public const byte DATABASE = 0, BAR = 1, PARTS_SHOP = 3, ADDONS_SHOP = 4, IN_INTERIOR = 5, SCRAP_SHOP = 6, ROCK_BLASTER = 7, PIRATE_HIDEOUT = 8, SPACE_JACK = 9;
 		public const byte BANK = 10, MAZE_BASE = 11, ADMINISTRATION = 12, BRIDGE = 13, CARGO_BAY = 14, ENGINEERING = 15, CREW_QUARTERS = 16, READYROOM = 17;
 		/// <summary>
+		/// The 3D interior (InteriorMap): colours by texture id (0 none, 1 window, 2 ship, 3 station,
+		/// 4 console, 5 door, 6 hidden panel) and minimap glyphs by wall type.
+		/// </summary>
+		public static readonly short[] TEXTURE_3D_FRONT_COLOURS = { -1, 9, 7, 3, 11, 14, 13 };
+		public static readonly short[] TEXTURE_3D_BACK_COLOURS = { -1, -1, -1, -1, -1, -1, -1 };
+		public static readonly char[] GEOM_3D_CHARACTERS = { '·', '█', '▒', '▬', '■', '/', '\\', '▄', '¤', ' ', ' ', '≡' };
+		/// <summary>
+		/// An inventory slot's item id when it holds nothing.
+		/// </summary>
+		public const short OBJECT_NOTHING = 0;
+		/// <summary>
+		/// The shops' menus, by room (GameUtil.GetCurrentMenuFromRoom); a price of -1 means the
+		/// shop won't buy or sell the item. The parts shop sells what the build menu costs.
+		/// </summary>
+		public static readonly ShopItem[] BAR_MENU = { new ShopItem(18, 40, 20), new ShopItem(32, 25, 10), new ShopItem(46, 60, 30), new ShopItem(128, 80, 40) };
+		public static readonly ShopItem[] PARTS_SHOP_MENU =
+		{
+			new ShopItem(129, 60, 30), new ShopItem(130, 90, 45), new ShopItem(131, 80, 40), new ShopItem(134, 50, 25), new ShopItem(135, 120, 60),
+			new ShopItem(143, 70, 35), new ShopItem(40, 40, 20), new ShopItem(32, 25, 10), new ShopItem(97, 150, 75)
+		};
+		public static readonly ShopItem[] ADDONS_SHOP_MENU =
+		{
+			new ShopItem(145, 3000, 1500), new ShopItem(146, 9000, 4500), new ShopItem(147, 500, 250), new ShopItem(148, 500, 250), new ShopItem(149, 500, 250),
+			new ShopItem(150, 2500, 1250), new ShopItem(151, 4000, 2000), new ShopItem(152, 3500, 1750), new ShopItem(153, 6000, 3000)
+		};
+		public static readonly ShopItem[] SCRAP_SHOP_MENU =
+		{
+			new ShopItem(47, 30, 15), new ShopItem(33, -1, 20), new ShopItem(35, -1, 25), new ShopItem(38, -1, 25), new ShopItem(39, -1, 60), new ShopItem(65, -1, 40), new ShopItem(144, -1, 200)
+		};
+		public static readonly ShopItem[] PIRATE_SHOP_MENU =
+		{
+			new ShopItem(24, 2000, 1000), new ShopItem(150, 2000, 1500), new ShopItem(151, 3200, 2400), new ShopItem(41, 300, 200), new ShopItem(137, 400, 250), new ShopItem(142, 500, 300)
+		};
+		/// <summary>
+		/// The jobs offered at the bars: resource, quantity, species of the one asking, reward in
+		/// chits, faction (SCIENCE, TOURISM, PRODUCTION) and the language key of the speech.
+		/// </summary>
+		public static readonly WorkType[] WORK_TYPES =
+		{
+			new WorkType(33, 10, 1, 600, PRODUCTION, "workSpeech0"),
+			new WorkType(40, 8, 4, 500, SCIENCE, "workSpeech1"),
+			new WorkType(18, 12, 2, 400, TOURISM, "workSpeech2"),
+			new WorkType(2, 25, 1, 300, PRODUCTION, "workSpeech3"),
+			new WorkType(47, 10, 3, 350, PRODUCTION, "workSpeech4"),
+			new WorkType(7, 20, 4, 450, SCIENCE, "workSpeech5")
+		};
+		/// <summary>
 		/// GameState.perspective 1 is inside the ship. Docking asks for the corridor by this other
 		/// name, so it equals IN_INTERIOR.
 		/// </summary>
@@ -300,6 +347,18 @@ namespace Game
 		/// The damage flag of the telepopper, which beams things between the ship and a surface.
 		/// </summary>
 		public const int SHIP_COMPONENT_TELEPOPPER = 3;
+		/// <summary>
+		/// The item that fits each addon id of GameState.addons, 0 where none does: 145 long-range
+		/// scanner 1, 146 wormhole drive 2, 150 signal jammer 6, 151 zap cannon 7, 152 grapple beam
+		/// 8, 153 warp drive 9. Items 147-149 are engine glows, giving ENGINE_GLOWS' colours.
+		/// </summary>
+		public static readonly byte[] ADDON_ITEMS = { 0, 145, 146, 0, 0, 0, 150, 151, 152, 153 };
+		public static readonly short[] ENGINE_GLOWS = { 12, 9, 10 };
+		public const byte ADDON_SCANNER = 1, ADDON_JAMMER = 6, ADDON_ZAP_CANNON = 7, ADDON_GRAPPLE = 8;
+		/// <summary>
+		/// The colours of the five lights on a sanctuary station seen from the bridge.
+		/// </summary>
+		public static readonly short[] SANCTUARY_COLOUR_WINDING = { 12, 14, 10, 11, 9, 13 };
 		/// <summary>
 		/// The most a pump charges for a unit of petroop; science lowers the price.
 		/// </summary>

@@ -170,7 +170,6 @@ namespace Game
 				{
 					if (ProgramState.typedString.Trim().Length > 0)
 					{
-						System currentSystem = GameUtil.GetCurrentSystem();
 						// The index counts null entries too, so it stays aligned with
 						// GameState.systems. The first case-insensitive substring match wins.
 						int i = 0;
@@ -178,10 +177,10 @@ namespace Game
 						{
 							if (system != null && system.name.ToLower().Contains(ProgramState.typedString.Trim().ToLower()))
 							{
-								// The pan offset is relative to the current system, so the view
-								// centres on the match.
-								int xOffset = system.x - currentSystem.x;
-								int zOffset = system.z - currentSystem.z;
+								// The pan offset is relative to the ship's cosmos position, so the
+								// view centres on the match.
+								int xOffset = system.x - GameState.cosmosPosX;
+								int zOffset = system.z - GameState.cosmosPosZ;
 								GameState.cosmosPanOffsetX = xOffset;
 								GameState.cosmosPanOffsetZ = zOffset;
 								GameState.hoveringSystemIndex = i;

@@ -510,6 +510,58 @@ namespace Game
 		}
 
 		/// <summary>
+		/// Takes a recruit into the first empty crew slot and their bunk; false when the crew is full.
+		/// </summary>
+		public static bool AddCrew(byte species, byte position)
+		{
+			for (int i = 0; i < ProgramState.CREW_SIZE; i++)
+			{
+				if (GameState.crew[i, 0] == 0)
+				{
+					GameState.crew[i, 0] = species;
+					GameState.crew[i, 1] = position;
+					InteriorUtil.UpdateInteriorQuarters();
+					return true;
+				}
+			}
+
+			return false;
+		}
+
+		/*
+		 * SHOPS
+		 * Each station sets its own prices: every price there is off by the same share, -10% to
+		 * +10% by the station's index, so selling back never pays more than buying.
+		 */
+
+		/// <summary>
+		/// The menu of the shop in this room (the bar, the parts, addon and scrap shops, the black
+		/// market), or null in a room with no shop.
+		/// </summary>
+		public static ShopItem[] GetCurrentMenuFromRoom(byte room)
+		{
+			switch (room)
+			{
+				case Constant.BAR: return Constant.BAR_MENU;
+				case Constant.PARTS_SHOP: return Constant.PARTS_SHOP_MENU;
+				case Constant.ADDONS_SHOP: return Constant.ADDONS_SHOP_MENU;
+				case Constant.SCRAP_SHOP: return Constant.SCRAP_SHOP_MENU;
+				case Constant.PIRATE_HIDEOUT: return Constant.PIRATE_SHOP_MENU;
+				default: return null;
+			}
+		}
+
+		public static int AdjustBuyPrice(int price, int entityIndex)
+		{
+			return price * (100 + entityIndex * 13 % 21 - 10) / 100;
+		}
+
+		public static int AdjustSellPrice(int price, int entityIndex)
+		{
+			return price * (100 + entityIndex * 13 % 21 - 10) / 100;
+		}
+
+		/// <summary>
 		/// A new ship of the player's fleet (faction 4) from the ship factory: it sets off from the
 		/// player's tile with the crew member at crewIndex in command, and costs the chosen menu
 		/// item's price. False when every ship slot is taken.
@@ -532,6 +584,134 @@ namespace Game
 			}
 
 			return true;
+		}
+
+		/// <summary>
+		/// Lists the ships at the current system's place in the cosmos, each with its slot in
+		/// GameState.ships as transientIndex. On the bridge the selection is kept inside the list.
+		/// </summary>
+		public static void UpdateSystemShips()
+		{
+			global::System.Collections.Generic.List<Ship> ships = new global::System.Collections.Generic.List<Ship>();
+			System system = GetCurrentSystem();
+
+			for (int i = 0; system != null && i < GameState.shipCount; i++)
+			{
+				Ship ship = GameState.ships[i];
+
+				if (ship != null && ship.cosmosX == system.x && ship.cosmosZ == system.z)
+				{
+					ship.transientIndex = i;
+					ships.Add(ship);
+				}
+			}
+
+			GameState.transientSystemShips = ships;
+
+			if (GameState.room == Constant.BRIDGE && (GameState.selectedShip < 0 || GameState.selectedShip >= ships.Count))
+			{
+				GameState.selectedShip = 0;
+			}
+		}
+
+		/// <summary>
+		/// The bridge opens on the stats panel, with the first local ship and order selected and
+		/// no manoeuvre running.
+		/// </summary>
+		public static void ResetBridge()
+		{
+			GameState.bridgeInterface = 0;
+			GameState.selectedShip = GameState.selectedOrder = 0;
+			GameState.drawRamLines = GameState.drawEvasion = false;
+			UpdateSystemShips();
+		}
+
+		/// <summary>
+		/// A local ship's line on the bridge: name, species and what it is doing, with the body of
+		/// the order it works on.
+		/// </summary>
+		public static string GetShipFullStatus(Ship ship)
+		{
+			string place = "";
+
+			if (ship.orderIndex < ship.orders.Count)
+			{
+				int[] order = ship.orders[ship.orderIndex];
+				place = GameState.systems[order[0]].entities[order[1]].name;
+			}
+
+			string action = ProgramState.language.GetText(ship.active ? "shipAction" + ship.currentAction : "shipStopped", place);
+			return ProgramState.language.GetText("shipStatus", ship.name, ProgramState.language.GetText("species" + ship.species), action);
+		}
+
+		/// <summary>
+		/// A wanted ship's line at administration: the system it is in, if it is in one.
+		/// </summary>
+		public static string GetShipBountyStatus(Ship ship)
+		{
+			int systemIndex = FindSystemIndex(ship.cosmosX, ship.cosmosZ);
+			return systemIndex > -1
+				? ProgramState.language.GetText("bountySeen", ship.name, GameState.systems[systemIndex].name)
+				: ProgramState.language.GetText("bountyUnknown", ship.name);
+		}
+
+		/// <summary>
+		/// Twelve cells of junk for a station seen from the bridge; a seed always gives the same line.
+		/// </summary>
+		public static string GetRandomScrapString(int seed)
+		{
+			const string scrap = "░▒▓▄▀■═╬";
+			Random seeded = new Random(seed);
+			char[] line = new char[12];
+
+			for (int i = 0; i < line.Length; i++)
+			{
+				line[i] = scrap[seeded.Next(scrap.Length)];
+			}
+
+			return new string(line);
+		}
+
+		/// <summary>
+		/// The language key of a fleet order's action (Ship.ExecuteCurrentOrder's ids 0-3).
+		/// </summary>
+		public static string GetActionName(int action)
+		{
+			return "orderAction" + action;
+		}
+
+		/// <summary>
+		/// The first of a species' four portrait frames, dim to alert: cattos 0, scallywags 4,
+		/// Lintorians 8, Beeboops 12, doggos 27. Any other species shows static.
+		/// </summary>
+		public static byte GetPotraitFrame(byte species)
+		{
+			switch (species)
+			{
+				case 1: return 0;
+				case 2: return Speakers.Lintorian;
+				case 3: return 4;
+				case 4: return Speakers.Beeboop;
+				case 7: return 27;
+				default: return Constant.CONT_SYS;
+			}
+		}
+
+		public static byte GetRandomFrame(byte species)
+		{
+			byte frame = GetPotraitFrame(species);
+			return frame == Constant.CONT_SYS ? frame : (byte)(frame + random.Next(4));
+		}
+
+		/// <summary>
+		/// Every crew member takes a fresh frame of their species.
+		/// </summary>
+		public static void UpdateCrewFrames()
+		{
+			for (int i = 0; i < GameState.crewFrames.Length; i++)
+			{
+				GameState.crewFrames[i] = GetRandomFrame(GameState.crew[i, 0]);
+			}
 		}
 
 		/*
@@ -742,6 +922,92 @@ namespace Game
 			if (GameState.selectedShip >= GameState.transientBountyShips.Count)
 			{
 				GameState.selectedShip = 0;
+			}
+		}
+
+		/*
+		 * THE COSMOS TURNING
+		 */
+
+		/// <summary>
+		/// One turn of the galaxy, about once a second: the clock ticks, and the galaxy turns a
+		/// degree, wrapping back up to 359 after 0.
+		/// </summary>
+		public static void ProcessCosmos()
+		{
+			GameState.cosmosClock++;
+			GameState.galaxyAngle--;
+
+			if (GameState.galaxyAngle < 0)
+			{
+				GameState.galaxyAngle += 360;
+			}
+		}
+
+		/// <summary>
+		/// Every ship follows its orders a step, then the list of ships in the player's system is
+		/// made afresh.
+		/// </summary>
+		public static void ProcessShips()
+		{
+			for (int i = 0; i < GameState.shipCount; i++)
+			{
+				if (GameState.ships[i] != null)
+				{
+					GameState.runningProcessShipIndex = i;
+					GameState.ships[i].Process();
+				}
+			}
+
+			UpdateSystemShips();
+		}
+
+		/// <summary>
+		/// Every active pirate ship carries a bounty, and a ship that is gone or stopped no longer
+		/// does.
+		/// </summary>
+		public static void ProcessBounties()
+		{
+			for (int i = GameState.bounties.Count - 1; i >= 0; i--)
+			{
+				int shipIndex = GameState.bounties[i];
+				if (shipIndex < 0 || shipIndex >= GameState.shipCount || GameState.ships[shipIndex] == null || !GameState.ships[shipIndex].active)
+				{
+					GameState.bounties.RemoveAt(i);
+				}
+			}
+
+			for (int i = 0; i < GameState.shipCount; i++)
+			{
+				if (GameState.ships[i] != null && GameState.ships[i].active && GameState.ships[i].faction == Faction.PIRATE && !GameState.bounties.Contains(i))
+				{
+					GameState.bounties.Add(i);
+				}
+			}
+
+			UpdateBountyShips();
+		}
+
+		/// <summary>
+		/// Once a second while the self-destruct counts down: a beep, and at zero the ship is
+		/// lost as the bridge warns, the cosmos's save with it, and the program goes back to the
+		/// menu.
+		/// </summary>
+		public static void ProcessSelfDestructCountdown(Beeper beeper)
+		{
+			if (GameState.destructionSystemOn && GameState.destructionCountdown > 0)
+			{
+				GameState.destructionCountdown--;
+				beeper.BeepError();
+
+				if (GameState.destructionCountdown == 0)
+				{
+					GameState.destructionSystemOn = false;
+					WriteUtil.DeleteCosmos(GameState.cosmosName);
+					ProgramState.menuMode = 0;
+					ProgramState.mode = Resource.Program.Menu;
+					ProgramUtil.SetWarning(ProgramState.language.GetText("destructDone"));
+				}
 			}
 		}
 	}

@@ -52,7 +52,20 @@ namespace Game
 				GameState.wall3dTiles[29, 32] = 0;
 			}
 
-			Map3D map = new Map3D(65 * 65, 4 * 64 * 64, true, true);
+			GameState.spaceStationMap = new Map3D(65 * 65, 4 * 64 * 64, true, true);
+			BuildGeometry(GameState.spaceStationMap);
+			InitialiseStation();
+			UpdateCamera();
+
+			GameState.recalculating3dGeometry = false;
+		}
+
+		/// <summary>
+		/// Builds the map's nodes and faces afresh from the tile grids.
+		/// </summary>
+		private static void BuildGeometry(Map3D map)
+		{
+			map.lastNode = map.lastFace = 0;
 			int[,] nodes = new int[65, 65];
 
 			for (int x = 0; x < 64; x++)
@@ -85,12 +98,75 @@ namespace Game
 					}
 				}
 			}
+		}
 
-			GameState.spaceStationMap = map;
-
-			UpdateCamera();
-
+		/// <summary>
+		/// Gives one tile a new wall type and texture, and builds the map's faces afresh.
+		/// </summary>
+		public static void ChangeTile(Map3D map, int x, int z, short wallType, byte texture)
+		{
+			GameState.recalculating3dGeometry = true;
+			GameState.wall3dTiles[x, z] = wallType;
+			GameState.texture3dTiles[x, z] = texture;
+			BuildGeometry(map);
 			GameState.recalculating3dGeometry = false;
+		}
+
+		/// <summary>
+		/// An open floor tile of the grid, which the player can stand on.
+		/// </summary>
+		public static bool TileIsPassable(int x, int z)
+		{
+			return x >= 0 && z >= 0 && x < 64 && z < 64 && GameState.wall3dTiles[x, z] == 0 && GameState.texture3dTiles[x, z] > 0;
+		}
+
+		/// <summary>
+		/// A diagonal wall (types 5 and 6) fills only half its tile, so a diagonal step may pass it.
+		/// </summary>
+		public static bool TileIsDiagonal(int x, int z)
+		{
+			return x >= 0 && z >= 0 && x < 64 && z < 64 && (GameState.wall3dTiles[x, z] == 5 || GameState.wall3dTiles[x, z] == 6);
+		}
+
+		/// <summary>
+		/// Furnishes the interior afresh: the trophies found stand in their cases and the crew in
+		/// their bunks.
+		/// </summary>
+		public static void InitialiseStation()
+		{
+			GameState.entityCount3d = 0;
+			UpdateInteriorShelves();
+			UpdateInteriorQuarters();
+		}
+
+		/// <summary>
+		/// Puts each crew member (an entity of their species) in their bunk: crew i lies at x 20 when
+		/// i is even, else 18, and z 29 - 2 × (i / 2), as the walking prompt names them. The trophies
+		/// in entities3d stay.
+		/// </summary>
+		public static void UpdateInteriorQuarters()
+		{
+			Entity3D[] entities = new Entity3D[GameState.entityCount3d + ProgramState.CREW_SIZE];
+			int count = 0;
+
+			for (int i = 0; i < GameState.entityCount3d; i++)
+			{
+				if (GameState.entities3d[i].type >= 240)
+				{
+					entities[count++] = GameState.entities3d[i];
+				}
+			}
+
+			for (int i = 0; i < ProgramState.CREW_SIZE; i++)
+			{
+				if (GameState.crew[i, 0] > 0)
+				{
+					entities[count++] = new Entity3D(i % 2 == 0 ? 20 : 18, 29 - 2 * (i / 2), GameState.crew[i, 0]);
+				}
+			}
+
+			GameState.entities3d = entities;
+			GameState.entityCount3d = count;
 		}
 
 		/// <summary>

@@ -107,7 +107,7 @@ namespace Game
         private bool NodesMatch(int nodeA, int nodeB)
         {
             // Node positions count as equal within 0.01 on x and z, and y is ignored.
-            return nodes[nodeA].x >= nodes[nodeB].x - 0.01 && nodes[nodeA].x <= nodes[nodeB].x + 0.01 && nodes[nodeA].z >= nodes[nodeB].z - 0.01 && nodes[nodeA].z <= nodes[nodeB].z + 0.01;
+            return nodeA > -1 && nodes[nodeA].x >= nodes[nodeB].x - 0.01 && nodes[nodeA].x <= nodes[nodeB].x + 0.01 && nodes[nodeA].z >= nodes[nodeB].z - 0.01 && nodes[nodeA].z <= nodes[nodeB].z + 0.01;
         }
 
         /// <summary>

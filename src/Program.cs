@@ -24,6 +24,12 @@ namespace Game
         private static SplashRenderer splashRenderer;
         private static MenuProcessor menuProcessor;
         private static MenuRenderer menuRenderer;
+        private static GameProcessor gameProcessor;
+        private static OverviewRenderer overviewRenderer;
+        private static InteriorRenderer interiorRenderer;
+        private static OverlayRenderer overlayRenderer;
+        private static CutsceneProcessor cutsceneProcessor;
+        private static CutsceneRenderer cutsceneRenderer;
         private static long lastFlash;
 
         static void Main()
@@ -94,6 +100,12 @@ namespace Game
             splashRenderer = new SplashRenderer();
             menuProcessor = new MenuProcessor(input, beeper);
             menuRenderer = new MenuRenderer();
+            gameProcessor = new GameProcessor(input, beeper);
+            overviewRenderer = new OverviewRenderer();
+            interiorRenderer = new InteriorRenderer();
+            overlayRenderer = new OverlayRenderer();
+            cutsceneProcessor = new CutsceneProcessor(input);
+            cutsceneRenderer = new CutsceneRenderer();
             ProgramState.mode = Resource.Program.Splash;
             ProgramState.creditsSplashPosition = 0;
         }
@@ -130,6 +142,12 @@ namespace Game
                         ProgramState.mode = ProgramState.transitionToMode;
                     }
                     break;
+                case Resource.Program.Game:
+                    gameProcessor.Process();
+                    break;
+                case Constant.MODE_CUTSCENE:
+                    cutsceneProcessor.Process();
+                    break;
             }
 
             Graphics2D.Clear();
@@ -145,6 +163,21 @@ namespace Game
                 case Resource.Program.Saving:
                 case Resource.Program.Menu:
                     menuRenderer.Draw();
+                    break;
+                case Resource.Program.Game:
+                    // The game draws its view, then what no view draws for itself.
+                    if (GameState.perspective == 1)
+                    {
+                        interiorRenderer.Draw();
+                    }
+                    else
+                    {
+                        overviewRenderer.Draw();
+                    }
+                    overlayRenderer.Draw();
+                    break;
+                case Constant.MODE_CUTSCENE:
+                    cutsceneRenderer.Draw();
                     break;
             }
 

@@ -89,6 +89,22 @@ namespace Game
 		}
 
 		/// <summary>
+		/// Wraps one of the eight directions (0 up, turning clockwise) into 0..7.
+		/// </summary>
+		public static byte WrapDirection(int direction)
+		{
+			return (byte)((direction % 8 + 8) % 8);
+		}
+
+		/// <summary>
+		/// Whether two values are within half a unit of each other.
+		/// </summary>
+		public static bool IsSimilar(double a, double b)
+		{
+			return Math.Abs(a - b) < 0.5;
+		}
+
+		/// <summary>
 		/// The direction of the point (x, z) from the origin in degrees (0..359), counted
 		/// counter-clockwise from up (-z) as GetArrowDirection counts: 0 above, 90 left, 180 below,
 		/// 270 right. Its Sin and Cos are the x and z of a pull from the point back to the origin.

@@ -13,6 +13,43 @@ namespace Game
         private const int MESSAGE_MILLIS = 5000;
 
         /// <summary>
+        /// The transmissions button, lit while flashTransmission is set, so it flashes while the
+        /// current transmission is unseen; with the panel open, the transmission itself below it,
+        /// after a burst of static when it changes.
+        /// </summary>
+        public static void DrawTransmissions(int x, int y)
+        {
+            Transmission transmission = GameUtil.GetCurrentTransmission();
+
+            if (transmission == null)
+            {
+                return;
+            }
+
+            if (GameState.flashTransmission || GameState.transmissionsOpen)
+            {
+                Graphics2D.DrawButton(ProgramState.language.GetText("sdarsTransmissions"), ProgramState.actionInterfaceColour, x, y, 0, 'r');
+            }
+
+            if (GameState.transmissionsOpen)
+            {
+                string[] lines = ProgramUtil.GetMillis() < GameState.transmissionStaticUpdate ? new string[] { ProgramState.language.GetText("static") } : transmission.text.Split("<br/>");
+                int width = 0;
+
+                foreach (string line in lines)
+                {
+                    width = line.Length > width ? line.Length : width;
+                }
+
+                int left = ProgramState.midScreenX - (width + 12) / 2;
+                Graphics2D.DrawRoundedBox(ProgramState.neutralInterfaceColour, left, y + 3, left + width + 12, y + 11 + lines.Length);
+                ImageDrawUtil.DrawCharacterFrame(transmission.frame, left + 2, y + 5);
+                Graphics2D.DrawText(ProgramState.language.GetText("transmissionOf", GameState.viewingTransmission + 1, GameState.transmissions.Count), left + 11, y + 4);
+                Graphics2D.DrawMultilineText(string.Join("<br/>", lines), left + 11, y + 6);
+            }
+        }
+
+        /// <summary>
         /// The message line, centred on row y: a warning in red, a message in white.
         /// </summary>
         public static void DrawMessage(int y)
