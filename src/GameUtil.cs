@@ -348,6 +348,27 @@ namespace Game
 
 			GameState.transmissions.Add(transmission);
 			GameState.viewingTransmission = GameState.transmissions.Count - 1;
+			WriteCaptainsLog(transmission.text);
+		}
+
+		/// <summary>
+		/// Each transmission is written into the captain's log, a line for each of its lines, the
+		/// oldest lines giving way once the log is full.
+		/// </summary>
+		public static void WriteCaptainsLog(string text)
+		{
+			string[] log = GameState.captainsLog;
+
+			foreach (string line in text.Split("<br/>"))
+			{
+				int free = Array.IndexOf(log, null);
+				if (free < 0)
+				{
+					Array.Copy(log, 1, log, 0, log.Length - 1);
+					free = log.Length - 1;
+				}
+				log[free] = line;
+			}
 		}
 
 		/*
@@ -369,7 +390,7 @@ namespace Game
 			GameState.perspective = GameState.seekingPerspective = PerspectiveIndex.GAME_3D;
 			GameState.room = GameState.lastRoom = GameState.seekingRoom = RoomIndex.BRIDGE;
 			GameState.cosmosPosX = GameState.cosmosPosZ = GameState.systemPosX = GameState.systemPosZ = GameState.bodyPosX = GameState.bodyPosZ = 0;
-			GameState.flipSide = GameState.shields = GameState.parkingOrbit = GameState.hasFoundSanctuary = false;
+			GameState.flipSide = GameState.shields = GameState.parkingOrbit = GameState.hasFoundSanctuary = GameState.convertFuelToPetroop = GameState.destructionSystemOn = false;
 			GameState.dampeners = true;
 			GameState.shipDirection = 0;
 

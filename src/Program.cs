@@ -111,13 +111,16 @@ namespace Game
         }
 
         /// <summary>
-        /// One frame: process the mode, clear the buffer to the wipe colour, draw the mode, then
-        /// clear the latched keys and toggle the flash on its timer.
+        /// One frame: process the mode, clear the latched keys, clear the buffer to the wipe colour,
+        /// draw the mode, then toggle the flash on its timer.
         /// </summary>
         public static void Frame()
         {
             beeper.on = ProgramState.beeperOn && ProgramState.isWindows;
 
+            // A key read while the frame is processed waits for the reset below (Input.Start
+            // holds the same lock), so it is kept for the next frame instead of being wiped.
+            Monitor.Enter(input);
             switch (ProgramState.mode)
             {
                 case Resource.Program.Splash:
@@ -150,6 +153,10 @@ namespace Game
                     break;
             }
 
+            // The keys are cleared as soon as they have been read, so that a key that comes while
+            // the frame is drawn is kept for the next frame.
+            input.Reset();
+            Monitor.Exit(input);
             Graphics2D.Clear();
 
             switch (ProgramState.mode)
@@ -181,7 +188,6 @@ namespace Game
                     break;
             }
 
-            input.Reset();
             ProgramState.keyLock = false;
 
             if (ProgramUtil.GetMillis() >= lastFlash + FLASH_TIME)

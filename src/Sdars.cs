@@ -667,8 +667,13 @@ internal class Input
             ConsoleKeyInfo key = Console.ReadKey(true);
             // The Control modifier is captured before Feed runs, because Feed uses it to choose
             // between the ctrl flags and the plain flags.
-            ctrl = key.Modifiers.HasFlag(ConsoleModifiers.Control);
-            Feed((int)key.Key, key.KeyChar);
+            // The frame holds the lock from processing to Input.Reset, so no key is lost between.
+            lock (this)
+            {
+                ctrl = key.Modifiers.HasFlag(ConsoleModifiers.Control);
+                // A Unix terminal gives the grave no key code (None); it is the log key, Oem3.
+                Feed(key.Key == 0 && key.KeyChar == '`' ? 192 : (int)key.Key, key.KeyChar);
+            }
         }
     }
 

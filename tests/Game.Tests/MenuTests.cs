@@ -17,6 +17,7 @@ namespace Game.Tests
             Program.Initialise();
             ProgramState.mode = Resource.Program.Menu;
             ProgramState.menuMode = 0;
+            ProgramState.savingTick = 0;
             GameState.highlightedCosmos = 0;
         }
 
