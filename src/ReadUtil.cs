@@ -102,6 +102,9 @@ namespace Game
 				string[] player = obfuscated ? Encoding.UTF8.GetString(Convert.FromBase64String(lines[line + 1])).Split('\n') : lines[(line + 1)..];
 				Ship[] shipSlots = null;
 				Sign[] signSlots = null;
+				// Nothing of a cosmos played before (a self-destruct countdown, fuel conversion…)
+				// carries over into this one.
+				GameUtil.ResetPlayer();
 				GameState.captainsLog = new string[ProgramState.MAX_CAPTAINS_LOG_LINES];
 
 				foreach (string entry in player)
@@ -133,6 +136,8 @@ namespace Game
 				GameState.transmissions = transmissions;
 				GameState.cosmosName = prettyName;
 				GameState.playerDataObfuscated = obfuscated;
+				// The ships in the player's system come from this cosmos, not the one before.
+				GameUtil.UpdateSystemShips();
 				return true;
 			}
 			catch (Exception)

@@ -50,13 +50,19 @@ namespace Game
         }
 
         /// <summary>
-        /// The message line, centred on row y: a warning in red, a message in white.
+        /// The message, each of its lines centred from row y down: a warning in red, a message in
+        /// white.
         /// </summary>
         public static void DrawMessage(int y)
         {
             if (ProgramState.message != null && ProgramUtil.GetMillis() < ProgramState.messageTime + MESSAGE_MILLIS)
             {
-                Graphics2D.DrawColouredText(ProgramState.message, ProgramState.messageIsWarning ? (short)12 : (short)15, ProgramState.midScreenX - ProgramState.message.Length / 2, y);
+                string[] lines = ProgramState.message.Split("<br/>");
+
+                for (int i = 0; i < lines.Length; i++)
+                {
+                    Graphics2D.DrawColouredText(lines[i], ProgramState.messageIsWarning ? (short)12 : (short)15, ProgramState.midScreenX - lines[i].Length / 2, y + i);
+                }
             }
         }
 

@@ -21,9 +21,9 @@ namespace Game
 		/// </summary>
 		public static readonly string[] PLAYER_FIELDS =
 		{
-			"inSystem", "inEntity", "zoom", "perspective", "room", "cosmosPosX", "cosmosPosZ", "systemPosX", "systemPosZ", "bodyPosX", "bodyPosZ",
+			"inSystem", "inEntity", "targetEntity", "zoom", "perspective", "room", "cosmosPosX", "cosmosPosZ", "systemPosX", "systemPosZ", "bodyPosX", "bodyPosZ",
 			"player3dX", "player3dZ", "player3dDirection", "flipSide", "shipDirection", "shields", "dampeners", "parkingOrbit",
-			"inventory", "crew", "crewFrames", "addons", "shipComponents", "collectibles", "chits", "bankChits", "petroop", "maxPetroop", "fine",
+			"inventory", "crew", "crewFrames", "addons", "shipComponents", "collectibles", "chits", "bankChits", "petroop", "maxPetroop", "fine", "convertFuelToPetroop",
 			"storyPoint", "doggos", "engineColour", "lintorianSystem", "beeboopSystem", "grogSystem", "wormholeTargetSystem", "hasFoundSanctuary",
 			"bounties", "headline", "cosmosClock", "systemCount", "shipCount", "signCount", "visitedSystems", "rockBlasterHighScore"
 		};

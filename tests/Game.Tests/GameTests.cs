@@ -16,6 +16,8 @@ namespace Game.Tests
         {
             Program.Initialise();
             ProgramState.showUi = true;
+            ProgramState.transitionStage = 0;
+            ProgramState.transitionDoor = 0;
             GameState.transmissionsOpen = GameState.captainsLogOpen = false;
             GameState.doggos = false;
             GameUtil.ResetPlayer();
