@@ -382,18 +382,18 @@ namespace Game
                             switch (lightFrom)
                             {
                                 case 0:
-                                    // Edge columns are settled first so the neighbour lookup never
-                                    // reads outside the grid.
-                                    castShadow = fullX == editableWidth - 1 || entity.GetAirRaw(fullX + 1, z) != 93;
+                                    // Edge columns of either side are settled first so the neighbour
+                                    // lookup never reads outside the side.
+                                    castShadow = x == editableWidth - 1 || entity.GetAirRaw(fullX + 1, z) != 93;
                                     break;
                                 case 1:
-                                    castShadow = fullX != 0 && entity.GetAirRaw(fullX - 1, z) == 93;
+                                    castShadow = x != 0 && entity.GetAirRaw(fullX - 1, z) == 93;
                                     break;
                                 case 2:
-                                    castShadow = fullX != editableWidth - 1 && entity.GetAirRaw(fullX + 1, z) == 93;
+                                    castShadow = x != editableWidth - 1 && entity.GetAirRaw(fullX + 1, z) == 93;
                                     break;
                                 case 3:
-                                    castShadow = fullX == 0 || entity.GetAirRaw(fullX - 1, z) != 93;
+                                    castShadow = x == 0 || entity.GetAirRaw(fullX - 1, z) != 93;
                                     break;
                                 default:
                                     castShadow = false;

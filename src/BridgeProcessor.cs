@@ -214,7 +214,7 @@ namespace Game
                     }
                     else if (ship.cargoType == 0 || ship.cargoAmount <= 0)
                     {
-                        Refuse(ProgramState.language.GetText("shipNothingToBeam", ship.name, ProgramState.language.GetText("nothing")));
+                        Refuse(ProgramState.language.GetText("shipScannedEmpty", ship.name));
                     }
                     else
                     {

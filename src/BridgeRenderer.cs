@@ -175,15 +175,15 @@ namespace Game {
                                 switch (cubeMapOffset) {
                                     case 0:
                                         // Each facing looks at the neighbour column on the side
-                                        // seen from that view. The bounds 0 and 31 stop the check
-                                        // at the grid edge, which assumes a 32-wide grid.
-                                        belowOverline = cubeRot == 31 || currentEntity.GetGroundRaw(cubeRot + 1, cubeAccretionMass) == 0;
+                                        // seen from that view. The bounds stop the check at the
+                                        // grid edge.
+                                        belowOverline = cubeRot == currentEntity.GetEditableWidth() - 1 || currentEntity.GetGroundRaw(cubeRot + 1, cubeAccretionMass) == 0;
                                         break;
                                     case 1:
                                         belowOverline = cubeRot != 0 && currentEntity.GetGroundRaw(cubeRot - 1, cubeAccretionMass) != 0;
                                         break;
                                     case 2:
-                                        belowOverline = cubeRot != 31 && currentEntity.GetGroundRaw(cubeRot + 1, cubeAccretionMass) != 0;
+                                        belowOverline = cubeRot != currentEntity.GetEditableWidth() - 1 && currentEntity.GetGroundRaw(cubeRot + 1, cubeAccretionMass) != 0;
                                         break;
                                     default:
                                         belowOverline = cubeRot == 0 || currentEntity.GetGroundRaw(cubeRot - 1, cubeAccretionMass) == 0;

@@ -132,6 +132,7 @@ namespace Game
 				}
 			}
 
+			Treasures(sanctuarySystem);
 			Report("generatorShips", GameState.systemCount / 4);
 			GenerateShips(GameState.systemCount / 4);
 			GameState.signs = new Sign[Constant.MAX_SIGNS];
@@ -152,6 +153,61 @@ namespace Game
 			Report("generatorSaving", GameState.cosmosName);
 			WriteUtil.SaveCosmos();
 			Report("generatorDone");
+		}
+
+		/// <summary>
+		/// Leaves a crashed ship on one body in CRASHED_SHIP_CHANCE and hides the trophies 240-255
+		/// one each on random bodies (but 253, which a room aboard gives), where the player may
+		/// work: not on the home planet nor in the Lintorian, Beeboop, Grog and sanctuary systems.
+		/// </summary>
+		private static void Treasures(int sanctuarySystem)
+		{
+			for (int i = 1; i < GameState.systemCount; i++)
+			{
+				foreach (Entity entity in GameState.systems[i].entities)
+				{
+					if (random.Next(GenerationConstant.CRASHED_SHIP_CHANCE) == 0 && i != sanctuarySystem && i != GameState.lintorianSystem && i != GameState.beeboopSystem && i != GameState.grogSystem)
+					{
+						PlaceOnSurface(entity, Constant.TILE_AIR_CRASHED_SHIP, 1);
+					}
+				}
+			}
+
+			for (int id = 240; id <= 255; id++)
+			{
+				for (int attempt = 0; attempt < GenerationConstant.MAX_COLLECTIBLE_TRIES && id != 253; attempt++)
+				{
+					int i = 1 + random.Next(GameState.systemCount - 1);
+					Entity[] entities = GameState.systems[i].entities;
+
+					if (entities.Length > 0 && i != sanctuarySystem && i != GameState.lintorianSystem && i != GameState.beeboopSystem && i != GameState.grogSystem
+						&& PlaceOnSurface(entities[random.Next(entities.Length)], (byte)id, GenerationConstant.MAX_COLLECTIBLE_SUB_TRIES))
+					{
+						break;
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Puts the air tile on a free cell of ground of a body one lands on and works, trying at
+		/// most the given number of random cells.
+		/// </summary>
+		private static bool PlaceOnSurface(Entity entity, byte tile, int tries)
+		{
+			for (int i = 0; i < tries && (entity.type >= 1 && entity.type <= 4 || entity.type == 12); i++)
+			{
+				int x = random.Next(entity.GetWidth());
+				int z = random.Next(entity.GetEditableDepth());
+
+				if (entity.GetGroundRaw(x, z) != Constant.TILE_GROUND_EMPTY && TileUtil.TileIsPassable(entity.GetAirRaw(x, z)))
+				{
+					entity.SetAirRaw(x, z, tile);
+					return true;
+				}
+			}
+
+			return false;
 		}
 
 		/// <summary>

@@ -72,6 +72,11 @@ namespace Game
 				flag = byte.Parse(data[3]);
 				distance = int.Parse(data[4]);
 				angle = int.Parse(data[5]);
+				// x and z are not saved. Only the system view's timer moves the bodies, so a game
+				// loaded docked or landed would have every body at the centre, where the interior's
+				// background draws them at infinite scale; they start on their orbits instead.
+				x = (int)(Math.Sin(angle * Constant.DEG_TO_RAD) * distance);
+				z = (int)(-Math.Cos(angle * Constant.DEG_TO_RAD) * 0.5f * distance);
 				visited = ProgramUtil.ParseBool(data[6]);
 				lastPlayerX = int.Parse(data[7]);
 				lastPlayerZ = int.Parse(data[8]);

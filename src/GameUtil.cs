@@ -658,7 +658,9 @@ namespace Game
 			if (ship.orderIndex < ship.orders.Count)
 			{
 				int[] order = ship.orders[ship.orderIndex];
-				place = GameState.systems[order[0]].entities[order[1]].name;
+				// A body the energy funnel has destroyed leaves its slot empty.
+				Entity target = GameState.systems[order[0]].entities[order[1]];
+				place = target != null ? target.name : ProgramState.language.GetText("nothing");
 			}
 
 			string action = ProgramState.language.GetText(ship.active ? "shipAction" + ship.currentAction : "shipStopped", place);

@@ -84,5 +84,20 @@ namespace Game.Tests
 			Assert.Contains(ProgramState.language.GetTileInfo(105).Split("<br/>")[0], screen);
 			Assert.StartsWith(planet.name, StartTests.Row(0));
 		}
+
+		[Fact]
+		public void IceInTheLastColumnOfTheFarSideIsShadedFromEitherLight()
+		{
+			GameState.flipSide = true;
+			planet.SetAirRaw(planet.GetWidth() - 1, tileZ, 93);
+
+			foreach (int angle in new int[] { 100, 300 })
+			{
+				planet.angle = angle;
+				new BodyRenderer().Draw(1f);
+			}
+
+			GameState.flipSide = false;
+		}
 	}
 }

@@ -140,6 +140,11 @@ namespace Game.Tests
 			Press(ConsoleKey.T, 't');
 			Assert.Equal(2, Amount(129));
 			Assert.Equal(1, Amount(134));
+			// The message lists each refund on a line of its own.
+			Graphics2D.Clear();
+			UiDrawUtil.DrawMessage(3);
+			Assert.Contains(ProgramState.language.GetTileName(129) + " (x2)", StartTests.Row(4));
+			Assert.DoesNotContain("<br/>", StartTests.Row(3));
 			Assert.Equal(0, body.GetAirRaw(x, z));
 			// Off machines refund as the running ones; cargo comes back as itself, animals not.
 			Put(98, 91);

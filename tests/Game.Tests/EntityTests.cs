@@ -62,6 +62,8 @@ namespace Game.Tests
 			Assert.Equal(1, loaded.flag);
 			Assert.Equal(120, loaded.distance);
 			Assert.Equal(45, loaded.angle);
+			// It is read back on its orbit, not at the system's centre.
+			Assert.Equal((84, -42), (loaded.x, loaded.z));
 			Assert.True(loaded.visited);
 			Assert.Equal(99, loaded.GetGroundRaw(200, 10));
 			Assert.Equal(105, loaded.GetAirRaw(5, 5));

@@ -28,6 +28,7 @@ namespace Game.Tests
 
 			System[] systems = GameState.systems;
 			int wormholes = 0, piratePorts = 0, sanctuaries = 0;
+			bool[] trophies = new bool[Collectible.SIZE];
 
 			for (int i = 0; i < GameState.systemCount; i++)
 			{
@@ -46,8 +47,18 @@ namespace Game.Tests
 					// Moons, planets and comets are ground all over; stations land the player on ground.
 					if (entity.CanFlip()) { Assert.NotEqual(0, entity.GetGroundRaw(entity.GetWidth() - 1, entity.GetEditableDepth() - 1)); }
 					if (entity.type == 7) { Assert.NotEqual(0, entity.GetGroundRaw(32, 16)); }
+					// The trophies lie on bodies to be beamed up (253 is given aboard).
+					for (int x = 0; x < entity.GetWidth(); x++)
+					{
+						for (int z = 0; z < entity.GetEditableDepth(); z++)
+						{
+							if (entity.GetAirRaw(x, z) >= 240) { trophies[entity.GetAirRaw(x, z) - 240] = true; }
+						}
+					}
 				}
 			}
+
+			for (int i = 0; i < Collectible.SIZE; i++) { Assert.Equal(i != 253 - 240, trophies[i]); }
 
 			Assert.Equal(homePlanet, systems[Constant.HOME_SYSTEM].entities[Constant.HOME_ENTITY].name);
 			Assert.Equal(species, GameState.crew[0, 0]);

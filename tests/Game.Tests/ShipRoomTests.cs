@@ -84,6 +84,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheBridgeShowsAStarPortSeenFromEverySide()
+		{
+			Entity[] entities = GameUtil.GetCurrentSystem().entities;
+			GameState.inEntity = 0;
+			while (entities[GameState.inEntity] == null || entities[GameState.inEntity].type != Constant.ENTITY_BIG_TYPE_SPACESTATION)
+			{
+				GameState.inEntity++;
+			}
+
+			// Each quarter turn looks at the neighbour column on its own side, up to the last one.
+			for (int angle = 0; angle < 360; angle += 90)
+			{
+				entities[GameState.inEntity].angle = angle + 45;
+				new BridgeRenderer().Draw();
+			}
+		}
+
+		[Fact]
 		public void SelectionStaysInsideTheLocalShips()
 		{
 			int count = GameState.transientSystemShips.Count;
