@@ -1334,6 +1334,11 @@ namespace Game
 						if (ProgramState.transitionDoor >= ProgramState.midScreenY)
 						{
 							ProgramState.transitionStage = 2;
+							// Coming aboard, the airlock is open only where the ship is at a star port.
+							if (GameState.perspective == 0 && GameState.seekingPerspective == 1)
+							{
+								InteriorUtil.SetUp3DInterior();
+							}
 							GameUtil.SetZoom(GameState.seekingZoom);
 							GameState.perspective = GameState.seekingPerspective;
 							GameUtil.SetRoom(GameState.seekingRoom);

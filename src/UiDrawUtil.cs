@@ -14,8 +14,8 @@ namespace Game
 
         /// <summary>
         /// The transmissions button, lit while flashTransmission is set, so it flashes while the
-        /// current transmission is unseen; with the panel open, the transmission itself below it,
-        /// after a burst of static when it changes.
+        /// current transmission is unseen; with the panel open, the transmission itself below it
+        /// (under the message line), after a burst of static when it changes.
         /// </summary>
         public static void DrawTransmissions(int x, int y)
         {
@@ -42,10 +42,10 @@ namespace Game
                 }
 
                 int left = ProgramState.midScreenX - (width + 12) / 2;
-                Graphics2D.DrawRoundedBox(ProgramState.neutralInterfaceColour, left, y + 3, left + width + 12, y + 11 + lines.Length);
-                ImageDrawUtil.DrawCharacterFrame(transmission.frame, left + 2, y + 5);
-                Graphics2D.DrawText(ProgramState.language.GetText("transmissionOf", GameState.viewingTransmission + 1, GameState.transmissions.Count), left + 11, y + 4);
-                Graphics2D.DrawMultilineText(string.Join("<br/>", lines), left + 11, y + 6);
+                Graphics2D.DrawRoundedBox(ProgramState.neutralInterfaceColour, left, y + 5, left + width + 12, y + 13 + lines.Length);
+                ImageDrawUtil.DrawCharacterFrame(transmission.frame, left + 2, y + 7);
+                Graphics2D.DrawText(ProgramState.language.GetText("transmissionOf", GameState.viewingTransmission + 1, GameState.transmissions.Count), left + 11, y + 6);
+                Graphics2D.DrawMultilineText(string.Join("<br/>", lines), left + 11, y + 8);
             }
         }
 

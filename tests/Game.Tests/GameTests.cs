@@ -54,6 +54,8 @@ namespace Game.Tests
             Assert.Equal(Resource.Program.Game, ProgramState.mode);
             GameState.chits = 4321;
             GameState.storyPoint = 3;
+            GameState.targetEntity = 1;
+            GameState.convertFuelToPetroop = true;
 
             Press(ConsoleKey.Escape, '\u001b');
             Assert.Equal(Resource.Program.Saving, ProgramState.mode);
@@ -62,11 +64,18 @@ namespace Game.Tests
 
             GameState.chits = 0;
             GameState.storyPoint = 0;
+            GameState.targetEntity = 0;
+            GameState.convertFuelToPetroop = false;
+            // Nothing of a game played before carries over into the loaded one.
+            GameState.destructionSystemOn = true;
             Press(ConsoleKey.P, 'p');
             Press(ConsoleKey.P, 'p');
             Assert.Equal(Resource.Program.Game, ProgramState.mode);
             Assert.Equal(4321, GameState.chits);
             Assert.Equal(3, GameState.storyPoint);
+            Assert.Equal(1, GameState.targetEntity);
+            Assert.True(GameState.convertFuelToPetroop);
+            Assert.False(GameState.destructionSystemOn);
 
             Press(ConsoleKey.F5, '\0');
             FinishSave();
@@ -187,6 +196,8 @@ namespace Game.Tests
         public void RoomKeysFromOutsideGoThroughTheDoorAndMessagesShow()
         {
             GameState.perspective = 0;
+            // The airlock left open at a star port seals again away from one.
+            GameState.wall3dTiles[29, 32] = 0;
             Program.Frame();
             ProgramUtil.SetMessage("Hello captain");
             Press(ConsoleKey.B, 'b');
@@ -203,6 +214,7 @@ namespace Game.Tests
             Assert.True(doorClosed);
             Assert.Equal(1, GameState.perspective);
             Assert.Equal(Constant.BRIDGE, GameState.room);
+            Assert.False(InteriorUtil.TileIsPassable(29, 32));
         }
 
         [Fact]
