@@ -87,10 +87,12 @@ namespace Game
 					home.ratingTourism = GenerationConstant.CATTO_START_TOURISM_RATING;
 					home.ratingProduction = GenerationConstant.CATTO_START_PRODUCTION_RATING;
 					entities.Add(home);
-					entities.Add(Planet(GameState.doggos ? GenerationConstant.DOGGO_SEED_BODY_NAME : GenerationConstant.CATTO_SEED_BODY_NAME, GenerationConstant.SEED_BODY_DISTANCE, GenerationConstant.PLANET_SEED_MINERAL_COUNT, false, false));
+					// The bodies go out from the star. The station comes second, at an odd index,
+					// where a station's shop sells parts.
 					Entity dock = Station(GenerationConstant.CATTO_STATION_NAME, GenerationConstant.CATTO_STATION_DISTANCE, false);
 					dock.angle = GenerationConstant.CATTO_STATION_ANGLE * GenerationConstant.ANGLE_NOTCH_SIZE;
 					entities.Add(dock);
+					entities.Add(Planet(GameState.doggos ? GenerationConstant.DOGGO_SEED_BODY_NAME : GenerationConstant.CATTO_SEED_BODY_NAME, GenerationConstant.SEED_BODY_DISTANCE, GenerationConstant.PLANET_SEED_MINERAL_COUNT, false, false));
 					count = Math.Max(count, GenerationConstant.MINIMUM_STARTING_ENTITIES);
 				}
 				else if (i == GameState.lintorianSystem)

@@ -26,11 +26,11 @@ namespace Game.Tests
 			Sdars.Reset();
 			ProgramState.typing = ProgramState.keyLock = GameState.unlimitedMode = GameState.buildMenuOpen = false;
 			GameState.userInterface = GameState.menuChoice = GameState.buildChoice = 0;
-			Land(1);
+			Land(2);
 		}
 
 		/// <summary>
-		/// Lands on a body of the home system (1 the second planet, 2 the station).
+		/// Lands on a body of the home system (1 the station, 2 the second planet).
 		/// </summary>
 		private void Land(int index)
 		{
@@ -202,7 +202,7 @@ namespace Game.Tests
 		[Fact]
 		public void SignIsTypedPlacedAndRemovedOnlyOnItsOwnBody()
 		{
-			GameState.signs[0] = new Sign("Elsewhere", 0, 2, x, z);
+			GameState.signs[0] = new Sign("Elsewhere", 0, 1, x, z);
 			GameState.signCount = 1;
 			Press(ConsoleKey.N, 'n');
 			Assert.True(GameState.placingSign && ProgramState.typing);
@@ -219,7 +219,7 @@ namespace Game.Tests
 		[Fact]
 		public void DockingTakesThePlayerInsideAndDamagingTheStationIsFined()
 		{
-			Land(2);
+			Land(1);
 			Press(ConsoleKey.T, 't');
 			Assert.Equal(Constant.FINE_DAMAGED_SPACE_STATION, GameState.fine);
 			Assert.Equal(ProgramState.language.GetText("spaceStationDamage"), GameUtil.GetCurrentTransmission().text);
@@ -266,6 +266,7 @@ namespace Game.Tests
 			Assert.Equal(11, GameState.systems[0].type);
 			Press(ConsoleKey.I, 'i');
 			Press(ConsoleKey.W, 'w');
+			Press(ConsoleKey.W, 'w');
 			Press(ConsoleKey.P, 'p');
 			Assert.Equal(Constant.ENTITY_BIG_TYPE_DEBRIS, GameState.systems[0].entities[0].type);
 			Assert.Equal(216, body.GetAirRaw(x, z));
@@ -301,7 +302,7 @@ namespace Game.Tests
 			for (int i = 0; i < body.GetWidth(); i++) { for (int j = 0; j < body.GetEditableDepth(); j++) { body.SetAirRaw(i, j, (byte)(i < body.GetWidth() / 2 ? 15 : 0)); } }
 			Press(ConsoleKey.O, 'o');
 			Assert.Equal(Constant.MAX_ZOOM, GameState.seekingZoom);
-			Assert.Equal(1, GameState.lastEntity);
+			Assert.Equal(2, GameState.lastEntity);
 			Assert.Equal(50, body.transientOxorineConversionPercentage);
 			Assert.False(body.HasAtmosphere());
 		}

@@ -135,10 +135,10 @@ namespace Game.Tests
         [Fact]
         public void StoryStagesAdvanceOnTheirFlagsWithAHintEach()
         {
-            Entity planet = GameState.systems[Constant.HOME_SYSTEM].entities[1];
+            Entity planet = GameState.systems[Constant.HOME_SYSTEM].entities[2];
             int hints = GameState.transmissions.Count;
 
-            GameState.inEntity = 2;
+            GameState.inEntity = 1;
             Program.Frame();
             Assert.Equal(StoryConstant.HAVE_FOUND_STATION, GameState.storyPoint);
 

@@ -14,7 +14,7 @@ namespace Game.Tests
 		private readonly Input input = new Input();
 		private InteriorProcessor interior;
 
-		private void Dock(byte room, int entity = 2)
+		private void Dock(byte room, int entity = 1)
 		{
 			Program.Initialise();
 			GameState.doggos = false;
@@ -80,7 +80,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheAirlockStaysShutAwayFromAStarPort()
 		{
-			Dock(Constant.IN_INTERIOR, 1);
+			Dock(Constant.IN_INTERIOR, 2);
 			GameState.player3dX = 27;
 			GameState.player3dZ = 32;
 			GameState.player3dDirection = 2;
@@ -125,13 +125,13 @@ namespace Game.Tests
 		public void ShopsBuyAndSellAndRefuseWithTooFewChits()
 		{
 			Dock(Constant.PARTS_SHOP);
-			int price = GameUtil.AdjustBuyPrice(GameState.currentMenu[1].BuyPrice, 2);
+			int price = GameUtil.AdjustBuyPrice(GameState.currentMenu[1].BuyPrice, 1);
 			Press(ConsoleKey.S, 's');
 			Press(ConsoleKey.Enter);
 			Assert.Equal(1000 - price, GameState.chits);
 			Assert.Equal(1, Amount(130));
 			Press(ConsoleKey.Backspace);
-			Assert.Equal(1000 - price + GameUtil.AdjustSellPrice(GameState.currentMenu[1].SellPrice, 2), GameState.chits);
+			Assert.Equal(1000 - price + GameUtil.AdjustSellPrice(GameState.currentMenu[1].SellPrice, 1), GameState.chits);
 			Assert.Equal(0, Amount(130));
 
 			GameState.chits = 1;

@@ -289,7 +289,7 @@ namespace Game.Tests
 		{
 			GameState.room = Constant.CARGO_BAY;
 			GameState.zoom = 500;
-			GameState.inEntity = 1;
+			GameState.inEntity = 2;
 			Entity body = GameUtil.GetCurrentEntity();
 			GameState.bodyPosX = body.lastPlayerX;
 			GameState.bodyPosZ = body.lastPlayerZ;
