@@ -1,8 +1,8 @@
 namespace Game
 {
 	/// <summary>
-	/// What the game draws over every view: the captain's log, the message line, the F1 debug
-	/// lines and the door that closes and opens between views.
+	/// What the game draws over every view: the captain's log, the message line, the tracked
+	/// cargo, the F1 debug lines and the door that closes and opens between views.
 	/// </summary>
 	class OverlayRenderer
 	{
@@ -17,6 +17,12 @@ namespace Game
 			}
 
 			UiDrawUtil.DrawMessage(3);
+
+			// The cargo bay's tracked item, with how many the hold has, in the top corner.
+			if (GameState.trackCargo > -1 && ProgramState.showUi)
+			{
+				Graphics2D.DrawRightText(ProgramState.language.GetText("tracking", ProgramState.language.GetTileName(GameState.trackCargo), InventoryUtil.GetAmount(GameState.inventory, (short)GameState.trackCargo)), ProgramState.screenWidth - 2, 0);
+			}
 
 			if (ProgramState.showDebug)
 			{
