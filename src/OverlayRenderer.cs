@@ -1,8 +1,9 @@
 namespace Game
 {
 	/// <summary>
-	/// What the game draws over every view: the captain's log, the message line, the tracked
-	/// cargo, the F1 debug lines and the door that closes and opens between views.
+	/// What the game draws over every view: the captain's log, the message line, the autosave
+	/// indicator, the tracked cargo, the F1 debug lines and the door that closes and opens
+	/// between views.
 	/// </summary>
 	class OverlayRenderer
 	{
@@ -17,6 +18,13 @@ namespace Game
 			}
 
 			UiDrawUtil.DrawMessage(3);
+
+			// An autosave runs while the game goes on.
+			if (WriteUtil.saveThread.Status == global::System.Threading.Tasks.TaskStatus.Running)
+			{
+				Graphics2D.DrawRightText(ProgramState.language.GetText("saving"), ProgramState.screenWidth - 4, 1);
+				UiDrawUtil.DrawSpinner(ProgramState.screenWidth - 3, 1);
+			}
 
 			// The cargo bay's tracked item, with how many the hold has, in the top corner.
 			if (GameState.trackCargo > -1 && ProgramState.showUi)
