@@ -438,6 +438,9 @@ namespace Game
 				// A game loaded at a card table or in the maze starts that game afresh.
 				case Constant.SPACE_JACK: MiniGameUtil.ResetSpacejack(); break;
 				case Constant.MAZE_BASE: MiniGameUtil.ResetMazeBase(); break;
+				// A game loaded in a shop or the bar gets its list as entering the room does.
+				case Constant.BAR: case Constant.PARTS_SHOP: case Constant.ADDONS_SHOP: case Constant.SCRAP_SHOP: case Constant.PIRATE_HIDEOUT:
+					GameState.currentMenu = GetCurrentMenuFromRoom(room); break;
 			}
 		}
 

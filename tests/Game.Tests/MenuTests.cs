@@ -146,6 +146,10 @@ namespace Game.Tests
             Press(ConsoleKey.L, 'l');
 
             this.Generate("Older Ring");
+            // Saved in the parts shop, the game loads back with the shop's list.
+            GameState.room = Constant.PARTS_SHOP;
+            WriteUtil.SaveCosmos();
+            GameState.currentMenu = null;
             File.SetLastWriteTime(ReadUtil.GetCosmosPath("Older Ring"), DateTime.Now.AddHours(-1));
             File.WriteAllText(ReadUtil.GetCosmosPath("Broken Blob"), "system:nonsense");
 
@@ -161,6 +165,7 @@ namespace Game.Tests
             Press(ConsoleKey.P, 'p');
             Assert.Equal(Resource.Program.Game, ProgramState.mode);
             Assert.Equal("Older Ring", GameState.cosmosName);
+            Assert.Same(Constant.PARTS_SHOP_MENU, GameState.currentMenu);
         }
 
         [Fact]
