@@ -265,15 +265,19 @@ namespace Game
             ParticleUtil.Explode(ship.systemX, ship.systemZ, GameUtil.GetFactionColour(ship.faction));
             Array.Copy(GameState.ships, index + 1, GameState.ships, index, GameState.shipCount - index - 1);
             GameState.ships[--GameState.shipCount] = null;
-            GameState.bounties.Remove(index);
+            bool bounty = GameState.bounties.Remove(index);
 
             for (int i = 0; i < GameState.bounties.Count; i++)
             {
                 if (GameState.bounties[i] > index) { GameState.bounties[i]--; }
             }
 
+            // A ship with a bounty on it leaves its resax head (item 236), the proof that
+            // administration pays for.
+            if (bounty) { InventoryUtil.Give(GameState.inventory, 236); }
+
             GameUtil.UpdateSystemShips();
-            Report(ProgramState.language.GetText("shipDestroyed", ship.name));
+            Report(ProgramState.language.GetText(bounty ? "bountyShipDestroyed" : "shipDestroyed", ship.name));
         }
 
         private void ProcessLocalShipsControls()

@@ -43,6 +43,7 @@ namespace Game.Tests
 			{
 				case Constant.BRIDGE: new BridgeProcessor(input, new Beeper()).Process(); break;
 				case Constant.CARGO_BAY: new CargoBayProcessor(input, new Beeper()).Process(); break;
+				case Constant.ADMINISTRATION: new AdministrationProcessor(input, new Beeper()).Process(); break;
 				default: new EngineeringProcessor(input, new Beeper()).Process(); break;
 			}
 			input.Reset();
@@ -166,6 +167,15 @@ namespace Game.Tests
 			Assert.Equal(new[] { count - 2 }, GameState.bounties.ToArray());
 			Assert.Equal(last, GameState.ships[count - 2]);
 			Assert.DoesNotContain(ship, GameState.transientSystemShips);
+
+			// The bounty ship leaves a head, which administration pays for.
+			Assert.Equal(ProgramState.language.GetText("bountyShipDestroyed", ship.name), ProgramState.message);
+			GameState.fine = 0;
+			GameState.chits = 0;
+			GameState.room = Constant.ADMINISTRATION;
+			Press(ConsoleKey.H, 'h');
+			Assert.Equal(5000, GameState.chits);
+			Assert.False(InventoryUtil.Contains(GameState.inventory, 236));
 		}
 
 		[Fact]
