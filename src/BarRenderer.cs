@@ -136,10 +136,9 @@ namespace Game
                 for (int offset = -2; offset <= 3; offset++)
                 {
                     int menuChoice = GameState.menuChoice + offset;
-                    // Only one wrap in each direction is applied, so a menu shorter than three
-                    // items can still index out of range.
-                    if (menuChoice < 0) { menuChoice += GameState.currentMenu.GetLength(0); }
-                    if (menuChoice >= GameState.currentMenu.GetLength(0)) { menuChoice -= GameState.currentMenu.GetLength(0); }
+                    // The wrap repeats, so a menu shorter than three items stays in range too.
+                    while (menuChoice < 0) { menuChoice += GameState.currentMenu.GetLength(0); }
+                    while (menuChoice >= GameState.currentMenu.GetLength(0)) { menuChoice -= GameState.currentMenu.GetLength(0); }
 
                     Graphics2D.DrawText(ProgramState.language.GetTileName((byte)GameState.currentMenu[menuChoice].ItemId), ProgramState.midScreenX - 19, ProgramState.midScreenY - 2 + (offset * 2));
 

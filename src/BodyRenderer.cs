@@ -1320,14 +1320,13 @@ namespace Game
                 {
                     int offset = GameState.menuChoice + i;
 
-                    // One wrap is enough only while the menu has at least three entries; shorter
-                    // menus can still index outside it.
-                    if (offset < 0)
+                    // The wrap repeats, so menus of fewer than three entries stay inside it too.
+                    while (offset < 0)
                     {
                         offset += GameState.currentMenu.GetLength(0);
                     }
                 
-                    if (offset >= GameState.currentMenu.GetLength(0))
+                    while (offset >= GameState.currentMenu.GetLength(0))
                     {
                         offset -= GameState.currentMenu.GetLength(0);
                     }

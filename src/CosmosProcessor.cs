@@ -44,8 +44,9 @@ namespace Game
                 ProcessNotPanningMenu(system);
             }
 
-            // Process automatic movement in the map
-            ProcessMovementTimer(system, currentTime);
+            // Process automatic movement in the map, toward the system a wormhole may just have
+            // reached
+            ProcessMovementTimer(GameUtil.GetCurrentSystem(), currentTime);
         }
 
         private void ProcessPanningMovement()

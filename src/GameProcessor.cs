@@ -1353,10 +1353,10 @@ namespace Game
 						}
 						break;
 				}
+				// The stamp is written only when a step runs, so frames closer than 10 ms still
+				// move the door once 10 ms have passed.
+				lastTransitionUpdate = currentTime;
 			}
-			// This stamp is written on every call, not only when a step runs, so a step happens
-			// only when 10 ms or more pass between two calls.
-			lastTransitionUpdate = currentTime;
 		}
 
 		public void ProcessDestructionTimer(long currentTime)

@@ -100,19 +100,19 @@ namespace Game
 
                         if (fade.fadeDirection)
                         {
-                            // Each tick paints 300 random cells of the left half of the screen,
-                            // black or white depending on fadeDirection, so the fade builds up
-                            // gradually.
+                            // Each tick paints 300 random cells of the quarter-screen tile that
+                            // the renderer repeats, black or white depending on fadeDirection, so
+                            // the fade builds up gradually.
                             for (int i = 0; i < 300; i++)
                             {
-                                GameState.fadeImage[random.Next(ProgramState.midScreenX), random.Next(ProgramState.screenHeight)] = GameState.Tile.Black;
+                                GameState.fadeImage[random.Next(ProgramState.midScreenX), random.Next(ProgramState.midScreenY)] = GameState.Tile.Black;
                             }
                         }
                         else
                         {
                             for (int i = 0; i < 300; i++)
                             {
-                                GameState.fadeImage[random.Next(ProgramState.midScreenX), random.Next(ProgramState.screenHeight)] = GameState.Tile.White;
+                                GameState.fadeImage[random.Next(ProgramState.midScreenX), random.Next(ProgramState.midScreenY)] = GameState.Tile.White;
                             }
                         }
 

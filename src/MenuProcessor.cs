@@ -184,10 +184,10 @@ namespace Game
                 {
                     if (ProgramState.savingTick <= 0)
                     {
-                        // The running checks are repeated even though the outer branch already
-                        // excludes them. This keeps the Start call below guarded even if that
-                        // branch changes.
-                        if ((WriteUtil.saveThread.Status != TaskStatus.Running) && (WriteUtil.generationThread.Status != TaskStatus.Running))
+                        // The save check repeats the outer branch's. Only a generation task that
+                        // has not been started yet can be started; a finished one waits for
+                        // ProcessIo to replace it.
+                        if ((WriteUtil.saveThread.Status != TaskStatus.Running) && (WriteUtil.generationThread.Status == TaskStatus.Created))
                         {
                             this.Generate(GameState.desiredCosmosName);
                         }
@@ -236,8 +236,8 @@ namespace Game
                         counter++;
                     }
 
-                    // Counter can only be equal to 9999 if a desired name could not be generated.
-                    if (counter >= 9999)
+                    // The name is still in use only if no free one came in 9999 attempts.
+                    if (nameBeingUsed)
                     {
                         ProgramUtil.SetWarning(ProgramState.language.GetText("warnCosmosClash"));
                     }
@@ -918,8 +918,8 @@ namespace Game
             GameState.cosmosReadout = null;
             GameState.cosmosName = desiredName;
 
-            // This starts the task that ProcessIo prepared. Generate is only reached when neither
-            // the save task nor the generation task is running.
+            // This starts the task that ProcessIo prepared. Generate is only reached when the save
+            // task is not running and the generation task has not been started.
             WriteUtil.generationThread.Start();
 
             GameState.justGenerated = true;

@@ -63,7 +63,7 @@ namespace Game
             cutscenes[Constant.CUTSCENE_CYSTARS] = new Cutscene(new CutsceneSlide[] { CutsceneTextSlide("cutsceneCystars0"), CutsceneTextSlide("cutsceneCystars1"), CutsceneTextSlide("cutsceneCystars2") });
             cutscenes[Constant.CUTSCENE_FUNNEL] = new Cutscene(new CutsceneSlide[] { CutsceneTextSlide("cutsceneFunnel0"), CutsceneTextSlide("cutsceneFunnel1"), CutsceneTextSlide("cutsceneFunnel2") });
             GameState.bufferedIntroImage = new short[ProgramState.screenWidth, ProgramState.screenHeight * 2];
-            GameState.fadeImage = new short[ProgramState.midScreenX, ProgramState.screenHeight];
+            GameState.fadeImage = new short[ProgramState.midScreenX, ProgramState.midScreenY];
             ImageDrawUtil.WipeBuffer(GameState.fadeImage, Colour.blank);
             wallTextures = new WallTexture[] { new WallTexture(false), new WallTexture(true), new WallTexture(false), new WallTexture(false), new WallTexture(false), new WallTexture(false), new WallTexture(false) };
         }

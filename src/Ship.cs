@@ -289,7 +289,7 @@ namespace Game
                     else if (TileUtil.IsCargo(targetAirTile) && !(targetAirTile == 97 && targetGroundTile == 192))
                     {
                         cargoType = targetAirTile;
-                        cargoAmount = 1;
+                        cargoAmount++;
                         entity.SetAirRaw(x, z, entity.GetClearTile());
                     }
                     else if (warnings)
@@ -343,6 +343,8 @@ namespace Game
                             {
                                 entity.SetAir(x, z, (byte)cargoType);
 								if (TileUtil.AirTileTypeIsActive((byte)cargoType)) { GameState.activeTilesDirty = true; }
+                                cargoType = 0;
+                                cargoAmount = 0;
                             }
                             else if (warnings)
                             {

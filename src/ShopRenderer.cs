@@ -51,16 +51,15 @@ namespace Game
 				// row falls on i = 0 at midScreenY - 2.
 				for (int i = -2; i <= 3; i++)
 				{
-					// The index wraps once in each direction, so with 4 items and choice 0, i = -2
-					// gives 2. It assumes the menu has at least three items; with fewer, one wrap
-					// can still leave pos out of range.
+					// The index wraps in each direction, so with 4 items and choice 0, i = -2 gives
+					// 2; the wrap repeats for a menu of fewer than three items.
 					int pos = GameState.menuChoice + i;
-					if (pos < 0)
+					while (pos < 0)
 					{
 						pos += GameState.currentMenu.GetLength(0);
 					}
 
-					if (pos >= GameState.currentMenu.GetLength(0))
+					while (pos >= GameState.currentMenu.GetLength(0))
 					{
 						pos -= GameState.currentMenu.GetLength(0);
 					}

@@ -1438,10 +1438,11 @@ namespace Game
          */
         public static void DrawEgg(short litColour, short colour, int x, int y, int radius, int angleFromLight)
         {
-            // Capped at 47 for the same buffer-bounds reason as the other buffer shapes.
-            if (radius >= 48)
+            // Capped at 43 because the top is stretched 1.5 times up from buffer column 64, which
+            // must stay inside the buffer like the other buffer shapes.
+            if (radius >= 44)
             {
-                radius = 47;
+                radius = 43;
             }
             
             ClearCircleBuffer();

@@ -755,10 +755,9 @@ namespace Game
                     }
                     else
                     {
-                        // Unlike the particle version below, speed is not checked for being
-                        // positive here. Past the reach distance speed goes negative, but squaring
-                        // it still yields a pull of the same sign.
-                        int speed = (system.type == 1 || system.type == 2 ? 100 : 200) - distance;
+                        // As in the particle version below, past the reach distance there is no
+                        // pull: speed stops at 0 there.
+                        int speed = Math.Max((system.type == 1 || system.type == 2 ? 100 : 200) - distance, 0);
 
                         // ATanFull is fed (x, z) and then paired with Sin for X and Cos for Z.
                         // Changing the argument order or swapping Sin and Cos would flip the

@@ -203,10 +203,11 @@ namespace Game.Tests
             Press(ConsoleKey.B, 'b');
             Assert.Contains("Hello captain", StartTests.Row(3));
 
+            // Frames closer than the door's 10 ms step still move it.
             bool doorClosed = false;
-            for (int i = 0; i < 200 && ProgramState.transitionStage != 0; i++)
+            for (int i = 0; i < 2000 && ProgramState.transitionStage != 0; i++)
             {
-                Thread.Sleep(11);
+                Thread.Sleep(2);
                 Program.Frame();
                 doorClosed |= ProgramState.transitionStage == 2;
             }

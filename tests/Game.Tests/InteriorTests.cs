@@ -138,6 +138,13 @@ namespace Game.Tests
 			Press(ConsoleKey.Spacebar);
 			Assert.Equal(ProgramState.language.GetText("noFunds"), ProgramState.message);
 			Assert.Equal(0, Amount(130));
+
+			// A one-item menu fills all six rows of the shop and of the bar's shop.
+			GameState.currentMenu = new ShopItem[] { GameState.currentMenu[1] };
+			GameState.menuChoice = 0;
+			new ShopRenderer().Draw("");
+			new BarRenderer().Draw();
+			Assert.Contains(ProgramState.language.GetTileName(130), StartTests.Row(ProgramState.midScreenY + 4));
 		}
 
 		[Fact]

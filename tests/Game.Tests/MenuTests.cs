@@ -133,6 +133,8 @@ namespace Game.Tests
                 Thread.Sleep(100);
             }
 
+            // G on the finished task, before it is renewed, starts nothing.
+            Press(ConsoleKey.G, 'g');
             Assert.True(File.Exists(ReadUtil.GetCosmosPath(offered)));
             Assert.Equal("Doggus", GameState.systems[Constant.HOME_SYSTEM].name);
             Assert.Contains(ProgramState.language.GetText("generateDone"), Window());

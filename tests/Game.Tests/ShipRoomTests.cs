@@ -221,6 +221,25 @@ namespace Game.Tests
 			Assert.True(ship.warnings);
 			Press(ConsoleKey.D, 'd');
 			Assert.Empty(ship.orders);
+
+			// At its tile the ship adds a collected unit to the same cargo, and one unit beamed
+			// down on plain ground leaves the hold empty.
+			ship.systemX = target.x;
+			ship.systemZ = target.z;
+			ship.entityX = ship.entityZ = 3;
+			ship.active = true;
+			target.SetGroundRaw(3, 3, 1);
+			target.SetAirRaw(3, 3, 129);
+			ship.cargoType = 129;
+			ship.cargoAmount = 2;
+			ship.AddOrder(GameState.inSystem, 1, 3, 3, 1);
+			ship.Process();
+			Assert.Equal(3, ship.cargoAmount);
+			ship.cargoAmount = 1;
+			ship.orders[0][4] = 2;
+			ship.Process();
+			Assert.Equal(129, target.GetAirRaw(3, 3));
+			Assert.Equal(0, ship.cargoType + ship.cargoAmount);
 		}
 
 		[Fact]

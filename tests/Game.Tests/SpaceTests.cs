@@ -198,6 +198,9 @@ namespace Game.Tests
 			new SystemRenderer().Draw(1f);
 			Assert.Contains(ProgramState.language.GetText("system", home.name), StartTests.Row(0));
 			Assert.Contains(planet.name, StartTests.Screen());
+			// A corrosive planet close up is drawn as the largest egg the buffer holds.
+			planet.subType = 4;
+			SpaceDrawUtil.DrawPlanet(planet, ProgramState.midScreenX, ProgramState.midScreenY, false, true, true, 5f);
 
 			int from = At(Wormhole());
 			GameState.zoom = 100;
